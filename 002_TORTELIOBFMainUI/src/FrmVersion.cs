@@ -1,0 +1,15 @@
+namespace TORTELIO.BFMainUI
+{
+	using System;
+	using System.Windows.Forms;
+
+	/// <summary>
+	/// FrmVersion ﾌｫｰﾑ
+	/// </summary>
+	public class FrmVersion : System.Windows.Forms.Form
+	{
+		public FrmVersion()
+		{
+		}
+	}
+}
