@@ -194,6 +194,70 @@ namespace TORTELIO.BFMainUI.Comm
 			}
 		}
 		/// <summary>
+		/// Fill, GetADataString and NonQuery with values bound to the statement's "?" marks, in
+		/// order, so that no value is pasted into the SQL text.
+		/// </summary>
+		public static DataSet Fill(string QueryStr, params OdbcParameter[] parameters)
+		{
+			try
+			{
+				DataSet dsData = new DataSet();
+				OdbcDataAdapter MyDataAdapter = new OdbcDataAdapter(CreateCommand(QueryStr, parameters));
+				MyDataAdapter.Fill(dsData);
+				return dsData;
+			}
+			catch(Exception exc)
+			{
+				ReConnectDS();
+				throw exc;
+			}
+		}
+
+		public static string GetADataString(string strSql, params OdbcParameter[] parameters)
+		{
+			try
+			{
+				object objValue = CreateCommand(strSql, parameters).ExecuteScalar();
+				if(objValue != null)
+					return objValue.ToString();
+				else 
+					return "";
+			}
+			catch(Exception exc)
+			{
+				ReConnectDS();
+				throw exc;
+			}
+		}
+
+		public static int NonQuery(string sqlStr, params OdbcParameter[] parameters)
+		{
+			try
+			{
+				return CreateCommand(sqlStr, parameters).ExecuteNonQuery();
+			}
+			catch(Exception exc)
+			{
+				ReConnectDS();
+				throw exc;
+			}
+		}
+
+		private static OdbcCommand CreateCommand(string strSql, OdbcParameter[] parameters)
+		{
+			OdbcCommand cmd = new OdbcCommand(strSql, connection);
+			cmd.CommandTimeout = COMMAND_TIMEOUT;
+			if(myTransaction != null)
+			{	
+				cmd.Transaction = myTransaction;
+			}
+			foreach(OdbcParameter param in parameters)
+			{
+				cmd.Parameters.Add(param);
+			}
+			return cmd;
+		}
+		/// <summary>
 		/// Each script listed in sql.ini must return the scalar "1"; the first script returning
 		/// anything else makes the check fail.
 		/// </summary>
