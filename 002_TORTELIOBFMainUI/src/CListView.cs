@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
-namespace TORTELIO.BFMainUI
+namespace TORTELIO.BFMainUI.Comm
 {
 	/// <summary>
 	/// ListView拡張クラス

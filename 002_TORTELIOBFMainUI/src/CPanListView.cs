@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using TORTELIO.BFMainUI.Comm;
 
-namespace TORTELIO.BFMainUI
+namespace TORTELIO.BFMainUI.Comm
 {
 	/// <summary>
 	/// ListView拡張Panelクラス

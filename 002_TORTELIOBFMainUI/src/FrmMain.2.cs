@@ -2,12 +2,9 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using TORTELIO.Barrier.Ccl;
 using System.Resources;
 using TORTELIO.BFMainUI.Comm;
 using System.Threading;
-using TORTELIO.GlobalCommon;
-using TORTELIO.BFMainUI.dspForm;
 using TORTELIO.BFMainUI;
 
 namespace TORTELIO.BFMainUI

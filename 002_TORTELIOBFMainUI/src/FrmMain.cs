@@ -4,14 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Data;
 using System.Threading;
-using TORTELIO.BFMainUI.AddIn;
-using TORTELIO.BFMainUI.AppManageData;
-using TORTELIO.BFMainUI.Policy;
-using TORTELIO.BFMainUI.Group;
-using TORTELIO.BFMainUI.Log;
 using TORTELIO.BFMainUI.Comm;
-using TORTELIO.BFMainUI.AppManageData.SenderReceiver;
-using ALDAREX.BatRest;
 
 namespace TORTELIO.BFMainUI
 {

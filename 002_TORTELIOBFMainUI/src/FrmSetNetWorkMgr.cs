@@ -7,7 +7,7 @@ namespace TORTELIO.BFMainUI
 	using System.Windows.Forms;
 	using System.Data;
 	using TORTELIO.BFMainUI.Comm;
-	using TORTELIO.BFMainUI.Comm.GridStyle;
+	using GridStyle = TORTELIO.BFMainUI.Comm.GridStyle;
 
 	/// <summary>
 	/// 管理ネットワークアドレスを管理するフォーム

@@ -303,4 +303,36 @@ namespace TORTELIO.BFMainUI.Comm
 		#endregion
 
 	}
+
+	/// <summary>
+	/// リストビュー項目(LVM_GETITEM 用)
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential)]
+	public struct LVITEM
+	{
+		public int		mask;
+		public int		iItem;
+		public int		iSubItem;
+		public int		state;
+		public int		stateMask;
+		public IntPtr	pszText;
+		public int		cchTextMax;
+		public int		iImage;
+		public int		lParam;
+	}
+
+	/// <summary>
+	/// リストビュー状態変更通知(WM_NOTIFY の lParam、NMHDR を展開したもの)
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential)]
+	public struct NMLVODSTATECHANGE
+	{
+		public IntPtr	hwndFrom;
+		public IntPtr	idFrom;
+		public int		code;
+		public int		iItem;
+		public int		iSubItem;
+		public int		uNewState;
+		public int		uOldState;
+	}
 }

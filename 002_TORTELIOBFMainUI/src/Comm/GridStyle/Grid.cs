@@ -1,0 +1,9 @@
+namespace TORTELIO.BFMainUI.Comm.GridStyle
+{
+	/// <summary>
+	/// グリッドクラス
+	/// </summary>
+	public class Grid : System.Windows.Forms.DataGrid
+	{
+	}
+}
