@@ -732,6 +732,8 @@ namespace TORTELIO.BFMainUI
 			this.mnuEditPolicy.MenuItems.Clear();
 			this.mnuAddin.MenuItems.Clear();
 			this.mnuClientModule.MenuItems.Clear();
+			this.strProducts.Clear();
+			this.strPolicies.Clear();
 			foreach(CProfile.PRODUCT_INFO pi in Comm.CProfile.theProfile.GetAllProducts())
 			{
 				//插入插件

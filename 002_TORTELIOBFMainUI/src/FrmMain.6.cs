@@ -417,7 +417,7 @@ namespace TORTELIO.BFMainUI {
             for(int i = 0; i < nCount; i++) {
                 DataRow row = ds.Tables[0].Rows[i];
                 ti[i].strPUID = row["DEP_UID"].ToString();
-                ti[i].nType = (int)TYPE_INFO.TYPE_COMPUTER;
+                ti[i].nType = (int)TYPE_INFO.TYPE_CLASS;
                 ti[i].strFullPath = row["FULL_PATH"].ToString();
                 ti[i].strName = row["CLASS_NAME"].ToString();
                 ti[i].strClassUID = row["CLASS_ID"].ToString();
