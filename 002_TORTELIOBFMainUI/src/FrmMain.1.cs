@@ -917,10 +917,11 @@ namespace TORTELIO.BFMainUI
 				return null;
 			Hashtable htSelf = new Hashtable();
 			ArrayList ar = new ArrayList();
-			for(int i = 0; i < ds.Tables[0].Rows.Count; i++)
+			DataRowCollection rows = ds.Tables[0].Rows;
+			for(int i = 0; i < rows.Count; )
 			{
 				IsSearchStoped();
-				DataRow row = ds.Tables[0].Rows[i];
+				DataRow row = rows[i];
 				TOTAL_INFO ti = new TOTAL_INFO();
 				ti.nType = (int)TYPE_INFO.TYPE_USER;
 				ti.strUserUID = row["MBR_UID"].ToString();
@@ -930,28 +931,35 @@ namespace TORTELIO.BFMainUI
 				ti.strPUID = (ti.strClassUID.Length > 0) ? ti.strClassUID : ti.strDepUID;
 				TreeNode node = GetGroupNode(ti.strDepUID, ti.strClassUID);
 				ti.strFullPath = tvwGroup.GetPath(node);
-				TOTAL_INFO tiParent = GetSelfInfo(node, htSelf);
-				SetPolicySetInfo(ref ti, row, tiParent.strPolicySetID, GetPolicySetBaseName(tiParent), tiParent.strPriorityID, tiParent.strPriorityName);
 
 				// A member with several login registrations in the department comes in several
-				// adjacent rows; their policy sets are joined with commas, as GetUserInfo does.
-				while(i + 1 < ds.Tables[0].Rows.Count
-					&& ds.Tables[0].Rows[i + 1]["MBR_UID"].ToString() == ti.strUserUID
-					&& ds.Tables[0].Rows[i + 1]["DEP_UID"].ToString() == ti.strDepUID)
+				// adjacent rows; their own policy sets are joined with commas, as GetUserInfo does,
+				// and the parent's is inherited only when none of the rows has one.
+				int j = i + 1;
+				while(j < rows.Count && rows[j]["MBR_UID"].ToString() == ti.strUserUID && rows[j]["DEP_UID"].ToString() == ti.strDepUID)
+					j++;
+				DataRow rowOwn = row;
+				for(int k = i; k < j; k++)
 				{
-					i++;
-					DataRow row1 = ds.Tables[0].Rows[i];
-					if(row1["POLICYSET_ID"].ToString().Length > 0 && !ti.bPolicySetInherit)
+					if(rows[k]["POLICYSET_ID"].ToString().Length > 0)
 					{
-						ti.strPolicySetName += ("," + row1["POLICYSET_NAME"].ToString());
-						ti.strPriorityID += ("," + row1["PRIORITY_ID"].ToString());
-						ti.strPriorityName += ("," + row1["PRIORITY_NAME"].ToString());
+						rowOwn = rows[k];
+						break;
 					}
 				}
-				ti.strPolicySetName = ti.strPolicySetName.Trim(',');
-				ti.strPriorityID = ti.strPriorityID.Trim(',');
-				ti.strPriorityName = ti.strPriorityName.Trim(',');
+				TOTAL_INFO tiParent = GetSelfInfo(node, htSelf);
+				SetPolicySetInfo(ref ti, rowOwn, tiParent.strPolicySetID, GetPolicySetBaseName(tiParent), tiParent.strPriorityID, tiParent.strPriorityName);
+				for(int k = i; k < j && !ti.bPolicySetInherit; k++)
+				{
+					if(rows[k] != rowOwn && rows[k]["POLICYSET_ID"].ToString().Length > 0)
+					{
+						ti.strPolicySetName += ("," + rows[k]["POLICYSET_NAME"].ToString());
+						ti.strPriorityID += ("," + rows[k]["PRIORITY_ID"].ToString());
+						ti.strPriorityName += ("," + rows[k]["PRIORITY_NAME"].ToString());
+					}
+				}
 				ar.Add(ti);
+				i = j;
 			}
 			return (TOTAL_INFO[])ar.ToArray(typeof(TOTAL_INFO));
 		}
