@@ -56,13 +56,18 @@ namespace TORTELIO.BFMainUI
 			//
 			InitializeComponent();
 
-			IconHandler iconHandler = new IconHandler(IconHandler.BF_ICON_FILE);
-			Icon icon = iconHandler.IconsFromFile((IntPtr)IconHandler.BF_ICON_ID.IDI_BF_PRODUCT);
-			if(icon != null)
+			// ｱｲｺﾝが読めない場合もﾌｫｰﾑは開く
+			try
 			{
-				this.Icon = icon;
-				this.pbxIcon.Image = icon.ToBitmap();
+				IconHandler iconHandler = new IconHandler(IconHandler.BF_ICON_FILE);
+				Icon icon = iconHandler.IconsFromFile((IntPtr)IconHandler.BF_ICON_ID.IDI_BF_PRODUCT);
+				if(icon != null)
+				{
+					this.Icon = icon;
+					this.pbxIcon.Image = icon.ToBitmap();
+				}
 			}
+			catch { }
 
 			ShowVersionInfo();
 		}
