@@ -62,7 +62,7 @@ display() {
 	return 1
 }
 
-# Each stand-in in stubs/NAME/ has a service.sh taking up|down; mail is Debian's aiosmtpd, run here.
+# Each stand-in in stubs/NAME/ has a service.sh taking up|down; mail is Debian's aiosmtpd (Debian's python3), run here.
 service() {
 	local name="$1" action="$2"
 	if [ "$name" = smtp ]; then
@@ -76,7 +76,7 @@ smtp() {
 	local pidf="$WORK/smtp.pid"
 	if [ "$1" = up ]; then
 		if [ -f "$pidf" ] && kill -0 "$(cat "$pidf")" 2>/dev/null; then return 0; fi
-		python3 -u -m aiosmtpd -n -l "127.0.0.1:$BF_SMTP_PORT" >>"$WORK/smtp.log" 2>&1 &
+		/usr/bin/python3 -u -m aiosmtpd -n -l "127.0.0.1:$BF_SMTP_PORT" >>"$WORK/smtp.log" 2>&1 &
 		echo $! >"$pidf"
 		sleep 1
 	elif [ -f "$pidf" ]; then
