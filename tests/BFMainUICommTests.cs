@@ -1,12 +1,49 @@
 using System;
+using System.IO;
 using TORTELIO.BFMainUI.Comm;
 using Xunit;
 
 namespace BarrierFrame.Tests
 {
-	// The console's common classes (002 Comm): the input checks the forms rely on.
+	// The console's common classes (002 Comm): the settings it starts from, the input checks the forms rely on.
 	public class BFMainUICommTests
 	{
+		[Fact]
+		public void ShippedSettingsLoadWithTheSampleProduct()
+		{
+			// As FrmMain_Load reads them: <InstallPath>\Setting (run.sh writes InstallPath = bin/).
+			CProfile profile = new CProfile();
+			Assert.True(profile.LoadAll());
+			Assert.Equal("BarrierFrame", profile.GetBFProduct_Info().strProductName);
+			Assert.Equal("127.0.0.1", profile.GetBFProduct_Info().strDBServerIP);
+
+			Assert.Equal(1, profile.GetAllProducts().Count);
+			CProfile.PRODUCT_INFO product = (CProfile.PRODUCT_INFO)profile.GetAllProducts()[0];
+			Assert.Equal("SampleAgent", product.strProductName);
+			Assert.True(File.Exists(product.strPolicyEdit));
+			Assert.True(Directory.Exists(product.strProductDefinePath));
+			Assert.Equal(1, product.alAddins.Count);
+			Assert.Equal("SampleAgent ツール", ((CProfile.PRODUCT_INFO.PRODUCT_ADDIN)product.alAddins[0]).strToolDispName);
+		}
+
+		[Fact]
+		public void SettingsWithABadDatabaseServerAddressAreReported()
+		{
+			string strFolder = Path.Combine(Path.GetTempPath(), "bfsettings-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(strFolder);
+			try
+			{
+				string strShipped = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Setting", CProfile.strcBFProfileName));
+				File.WriteAllText(Path.Combine(strFolder, CProfile.strcBFProfileName), strShipped.Replace("DBSERV_IP=127.0.0.1", "DBSERV_IP=127.0.0.256"));
+				Assert.False(new CProfile().LoadAll(strFolder));
+				Assert.False(new CProfile().LoadAll(Path.Combine(strFolder, "none")));
+			}
+			finally
+			{
+				Directory.Delete(strFolder, true);
+			}
+		}
+
 		[Fact]
 		public void SubNetAddressIsMadeOnlyFromAFourPartAddress()
 		{
