@@ -390,20 +390,21 @@ namespace TORTELIO.BFMainUI
 		private TOTAL_INFO[] GetComputerInfo(string strPath, string strDEP_UID, string strClassID, string strPPolicySetID,
 											string strPPolicySetName, string strPPriorityID, string strPPriorityName)
 		{
-			string strSQL;
-			DataSet ds;
+			string strWhere;
+			ArrayList alValue = new ArrayList();
 			// A class holds its own computers; a department lists only those in none of its classes
 			// (the UI stores an empty CLASS_ID, the import NULL).
 			if(strClassID != null && strClassID.Length > 0)
 			{
-				strSQL = SQL_COMPUTER + " WHERE C.CLASS_ID = ? ORDER BY C.COMPUTER_ID";
-				ds = CAccessDB.Fill(strSQL, new OdbcParameter("@CLASS_ID", strClassID));
+				strWhere = " WHERE C.CLASS_ID = ?";
+				alValue.Add(strClassID);
 			}
 			else
 			{
-				strSQL = SQL_COMPUTER + " WHERE C.DEP_UID = ? AND (C.CLASS_ID IS NULL OR C.CLASS_ID = '') ORDER BY C.COMPUTER_ID";
-				ds = CAccessDB.Fill(strSQL, new OdbcParameter("@DEP_UID", strDEP_UID));
+				strWhere = " WHERE C.DEP_UID = ? AND (C.CLASS_ID IS NULL OR C.CLASS_ID = '')";
+				alValue.Add(strDEP_UID);
 			}
+			DataSet ds = CAccessDB.Fill(SQL_COMPUTER + strWhere + " ORDER BY C.COMPUTER_ID", GetParameters(alValue));
 			int nCount = ds.Tables[0].Rows.Count;
 			if(nCount <= 0)
 				return null;
@@ -414,7 +415,7 @@ namespace TORTELIO.BFMainUI
 				ti[i] = GetComputerRow(row, strPath);
 				SetPolicySetInfo(ref ti[i], row, strPPolicySetID, strPPolicySetName, strPPriorityID, strPPriorityName);
 			}
-			SetProductInfo(ti);
+			SetProductInfo(ti, strWhere, alValue);
 			return ti;
 		}
 
@@ -448,29 +449,51 @@ namespace TORTELIO.BFMainUI
 		}
 
 		/// <summary>
-		/// 電源状態の表示名
+		/// 電源状態の表示名(BF_COMPUTER_M.COMPUTER_STATUS_ID 1:ON それ以外:OFF)
 		/// </summary>
 		private string GetPowerName(string strStatusID)
 		{
-			return strStatusID;
+			return (strStatusID == "1") ? "ON" : "OFF";
 		}
 
 		/// <summary>
 		/// コンピュータ毎に製品の状態(製品名、エンジン起動状態、起動ポリシー)を設定する
 		/// </summary>
-		private void SetProductInfo(TOTAL_INFO[] ti)
+		/// <param name="strWhere">コンピュータを取得した条件(BF_COMPUTER_M C)</param>
+		/// <param name="alValue">条件の値</param>
+		private void SetProductInfo(TOTAL_INFO[] ti, string strWhere, ArrayList alValue)
 		{
+			// The engine reports each product's state per computer into BF_PRODUCT_STATUS.
+			DataSet ds = CAccessDB.Fill("SELECT T.COMPUTER_ID, T.PRODUCT_ID, T.ENGINE_STATUS, T.POLICY_IN_USE FROM BF_PRODUCT_STATUS T " +
+				"INNER JOIN BF_COMPUTER_M C ON T.COMPUTER_ID = C.COMPUTER_ID" + strWhere, GetParameters(alValue));
+			Hashtable htStatus = new Hashtable();
+			foreach(DataRow row in ds.Tables[0].Rows)
+				htStatus[row["COMPUTER_ID"].ToString() + "," + row["PRODUCT_ID"].ToString()] = row;
+
 			ArrayList alProducts = CProfile.theProfile.GetAllProducts();
 			for(int i = 0; i < ti.Length; i++)
 			{
 				ti[i].productInfo = new PRODUCT_INFO[alProducts.Count];
 				for(int j = 0; j < alProducts.Count; j++)
 				{
-					ti[i].productInfo[j].strProductName = ((CProfile.PRODUCT_INFO)alProducts[j]).strProductName;
-					ti[i].productInfo[j].strEngineStatus = "";
-					ti[i].productInfo[j].strPolicyInUse = "";
+					CProfile.PRODUCT_INFO pi = (CProfile.PRODUCT_INFO)alProducts[j];
+					DataRow row = (DataRow)htStatus[ti[i].strComputerUID + "," + pi.nProductID.ToString()];
+					ti[i].productInfo[j].strProductName = pi.strProductName;
+					ti[i].productInfo[j].strEngineStatus = (row == null) ? "" : row["ENGINE_STATUS"].ToString();
+					ti[i].productInfo[j].strPolicyInUse = (row == null) ? "" : row["POLICY_IN_USE"].ToString();
 				}
 			}
+		}
+
+		/// <summary>
+		/// 値の並びを ? に渡すパラメータにする
+		/// </summary>
+		private static OdbcParameter[] GetParameters(ArrayList alValue)
+		{
+			OdbcParameter[] param = new OdbcParameter[alValue.Count];
+			for(int i = 0; i < alValue.Count; i++)
+				param[i] = new OdbcParameter("@P" + i.ToString(), alValue[i]);
+			return param;
 		}
 
 		/// <summary>
@@ -833,31 +856,30 @@ namespace TORTELIO.BFMainUI
 		private TOTAL_INFO[] FillListSearchComputer(string strComputerName, string strUserName, string strGroupID, string strPolicySetID,
 													string strDateTo, string strDateFrom, bool bNoPolicy, bool bUpdateTime)
 		{
-			ArrayList alParam = new ArrayList();
-			string strSQL = SQL_COMPUTER + " WHERE C.COMPUTER_NAME LIKE ?";
-			alParam.Add(new OdbcParameter("@COMPUTER_NAME", "%" + strComputerName + "%"));
+			ArrayList alValue = new ArrayList();
+			string strWhere = " WHERE C.COMPUTER_NAME LIKE ?";
+			alValue.Add("%" + strComputerName + "%");
 			if(strUserName.Length > 0)
 			{
-				strSQL += " AND C.LOGIN_ACCOUNT LIKE ?";
-				alParam.Add(new OdbcParameter("@LOGIN_ACCOUNT", "%" + strUserName + "%"));
+				strWhere += " AND C.LOGIN_ACCOUNT LIKE ?";
+				alValue.Add("%" + strUserName + "%");
 			}
 			if(strGroupID.Length > 0)
 			{
-				strSQL += " AND (C.DEP_UID = ? OR C.DEP_UID IN (SELECT DEP_UID FROM US_DEP_PARENT_SEARCH WHERE L_DEP_UID = ?))";
-				alParam.Add(new OdbcParameter("@DEP_UID", strGroupID));
-				alParam.Add(new OdbcParameter("@L_DEP_UID", strGroupID));
+				strWhere += " AND (C.DEP_UID = ? OR C.DEP_UID IN (SELECT DEP_UID FROM US_DEP_PARENT_SEARCH WHERE L_DEP_UID = ?))";
+				alValue.Add(strGroupID);
+				alValue.Add(strGroupID);
 			}
-			strSQL += GetSearchPolicyCondition("C", strPolicySetID, bNoPolicy, alParam);
+			strWhere += GetSearchPolicyCondition("C", strPolicySetID, bNoPolicy, alValue);
 			if(bUpdateTime)
 			{
-				strSQL += " AND C.UPDATEDATE BETWEEN ? AND ?";
-				alParam.Add(new OdbcParameter("@DATE_FROM", DateTime.ParseExact(strDateFrom, "yyyy/MM/dd HH:mm", CultureInfo.InvariantCulture)));
-				alParam.Add(new OdbcParameter("@DATE_TO", DateTime.ParseExact(strDateTo, "yyyy/MM/dd HH:mm", CultureInfo.InvariantCulture)));
+				strWhere += " AND C.UPDATEDATE BETWEEN ? AND ?";
+				alValue.Add(DateTime.ParseExact(strDateFrom, "yyyy/MM/dd HH:mm", CultureInfo.InvariantCulture));
+				alValue.Add(DateTime.ParseExact(strDateTo, "yyyy/MM/dd HH:mm", CultureInfo.InvariantCulture));
 			}
-			strSQL += " ORDER BY C.COMPUTER_NAME";
 
 			IsSearchStoped();
-			DataSet ds = CAccessDB.Fill(strSQL, (OdbcParameter[])alParam.ToArray(typeof(OdbcParameter)));
+			DataSet ds = CAccessDB.Fill(SQL_COMPUTER + strWhere + " ORDER BY C.COMPUTER_NAME", GetParameters(alValue));
 			int nCount = ds.Tables[0].Rows.Count;
 			if(nCount <= 0)
 				return null;
@@ -872,7 +894,7 @@ namespace TORTELIO.BFMainUI
 				ti[i] = GetComputerRow(row, tvwGroup.GetPath(node));
 				SetPolicySetInfo(ref ti[i], row, tiParent.strPolicySetID, GetPolicySetBaseName(tiParent), tiParent.strPriorityID, tiParent.strPriorityName);
 			}
-			SetProductInfo(ti);
+			SetProductInfo(ti, strWhere, alValue);
 			return ti;
 		}
 
@@ -884,7 +906,7 @@ namespace TORTELIO.BFMainUI
 												string strDateFrom, string strDateTo, bool bNoPolicy)
 		{
 			// Users have no update time; the caller skips this search when the time is a condition.
-			ArrayList alParam = new ArrayList();
+			ArrayList alValue = new ArrayList();
 			string strSQL = "SELECT m.MBR_UID, m.MBR_NAME, a.DEP_UID, cu.CLASS_ID, S.POLICYSET_ID, S.POLICYSET_NAME, P.PRIORITY_ID, P.PRIORITY_NAME " +
 				"FROM US_ATTACHED_M a INNER JOIN US_MEMBER_M m ON a.MBR_UID = m.MBR_UID " +
 				"LEFT OUTER JOIN (BF_CLASS_USER_M cu INNER JOIN BF_CLASS_M c ON cu.CLASS_ID = c.CLASS_ID) ON cu.MBR_UID = a.MBR_UID AND c.DEP_UID = a.DEP_UID " +
@@ -894,25 +916,25 @@ namespace TORTELIO.BFMainUI
 			if(strUserName.Length > 0)
 			{
 				strSQL += " AND (m.MBR_NAME LIKE ? OR u.LOGIN_ACCOUNT LIKE ?)";
-				alParam.Add(new OdbcParameter("@MBR_NAME", "%" + strUserName + "%"));
-				alParam.Add(new OdbcParameter("@LOGIN_ACCOUNT", "%" + strUserName + "%"));
+				alValue.Add("%" + strUserName + "%");
+				alValue.Add("%" + strUserName + "%");
 			}
 			if(strComputerName.Length > 0)
 			{
 				strSQL += " AND u.COMPUTER_NAME LIKE ?";
-				alParam.Add(new OdbcParameter("@COMPUTER_NAME", "%" + strComputerName + "%"));
+				alValue.Add("%" + strComputerName + "%");
 			}
 			if(strGroupID.Length > 0)
 			{
 				strSQL += " AND (a.DEP_UID = ? OR a.DEP_UID IN (SELECT DEP_UID FROM US_DEP_PARENT_SEARCH WHERE L_DEP_UID = ?))";
-				alParam.Add(new OdbcParameter("@DEP_UID", strGroupID));
-				alParam.Add(new OdbcParameter("@L_DEP_UID", strGroupID));
+				alValue.Add(strGroupID);
+				alValue.Add(strGroupID);
 			}
-			strSQL += GetSearchPolicyCondition("u", strPolicySetID, bNoPolicy, alParam);
+			strSQL += GetSearchPolicyCondition("u", strPolicySetID, bNoPolicy, alValue);
 			strSQL += " ORDER BY m.MBR_NAME, m.MBR_UID, a.DEP_UID";
 
 			IsSearchStoped();
-			DataSet ds = CAccessDB.Fill(strSQL, (OdbcParameter[])alParam.ToArray(typeof(OdbcParameter)));
+			DataSet ds = CAccessDB.Fill(strSQL, GetParameters(alValue));
 			if(ds.Tables[0].Rows.Count <= 0)
 				return null;
 			Hashtable htSelf = new Hashtable();
@@ -967,11 +989,11 @@ namespace TORTELIO.BFMainUI
 		/// <summary>
 		/// 検索条件のポリシーセット(「未構成を含む」の時は未構成のものも対象にする)
 		/// </summary>
-		private string GetSearchPolicyCondition(string strAlias, string strPolicySetID, bool bNoPolicy, ArrayList alParam)
+		private string GetSearchPolicyCondition(string strAlias, string strPolicySetID, bool bNoPolicy, ArrayList alValue)
 		{
 			if(strPolicySetID.Length <= 0)
 				return "";
-			alParam.Add(new OdbcParameter("@POLICYSET_ID", int.Parse(strPolicySetID)));
+			alValue.Add(int.Parse(strPolicySetID));
 			if(bNoPolicy)
 				return String.Format(" AND ({0}.POLICYSET_ID = ? OR {0}.POLICYSET_ID IS NULL OR {0}.POLICYSET_ID = 0)", strAlias);
 			return String.Format(" AND {0}.POLICYSET_ID = ?", strAlias);

@@ -607,7 +607,7 @@ namespace TORTELIO.BFMainUI
 					DeleteObjInDB(objInfo);							// DB上の削除を行う
 
 					if (null != tnNode)
-						tvwGroup.Nodes.Remove(tnNode);				// ツリーノードの削除を行う
+						tnNode.Remove();								// ツリーノードの削除を行う
 					if (null != lsvItem)
 						lsvGroupInfo.Items.Remove((ListViewItem)lsvItem);	// リストビューアイテムを削除する
 				}
