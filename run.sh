@@ -36,6 +36,8 @@ build() {
 	for s in "$ROOT"/stubs/*/build.sh; do
 		[ -f "$s" ] && bash "$s" "$BIN"
 	done
+	# The console's own native library, BFComm.dll (libBFComm.so).
+	bash "$ROOT/002_TORTELIOBFMainUI/BFComm/build.sh" "$BIN"
 	dotnet build "$ROOT/BarrierFrame.sln" -nologo -clp:ErrorsOnly -v:q
 }
 
