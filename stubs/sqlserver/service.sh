@@ -14,6 +14,7 @@ BASE="$BF_WORK/pgsql"
 DATA="$BASE/data"
 SOCK="$BASE/run"
 PROXY_PID="$BASE/proxy.pid"
+cd /
 
 # The server refuses to run as root: then it runs as the Debian package's user postgres.
 if [ "$(id -u)" = 0 ]; then
