@@ -97,7 +97,7 @@ def strip(toks):
 
 
 class Session:
-	"""One client connection: its T-SQL variables and what names each statement's columns."""
+	"""The statements of one client connection, and the T-SQL variables they declare."""
 
 	def __init__(self):
 		self.vars = {}
