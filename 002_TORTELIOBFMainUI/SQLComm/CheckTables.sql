@@ -1,0 +1,29 @@
+-- BarrierFrame SQLComm: 1 when every table of the product exists, else 0.
+SELECT CASE WHEN to_regclass('us_department_m') IS NOT NULL
+	AND to_regclass('us_dep_parent_search') IS NOT NULL
+	AND to_regclass('us_company_m') IS NOT NULL
+	AND to_regclass('us_member_m') IS NOT NULL
+	AND to_regclass('us_attached_m') IS NOT NULL
+	AND to_regclass('us_co_attached_m') IS NOT NULL
+	AND to_regclass('us_uid_m') IS NOT NULL
+	AND to_regclass('us_numbering') IS NOT NULL
+	AND to_regclass('bf_numbering') IS NOT NULL
+	AND to_regclass('bf_plicyset_m') IS NOT NULL
+	AND to_regclass('bf_plicy_m') IS NOT NULL
+	AND to_regclass('bf_priority_m') IS NOT NULL
+	AND to_regclass('bf_product_m') IS NOT NULL
+	AND to_regclass('bf_department_m') IS NOT NULL
+	AND to_regclass('bf_class_m') IS NOT NULL
+	AND to_regclass('bf_class_user_m') IS NOT NULL
+	AND to_regclass('bf_user_m') IS NOT NULL
+	AND to_regclass('bf_computer_m') IS NOT NULL
+	AND to_regclass('bf_submanager_m') IS NOT NULL
+	AND to_regclass('bf_product_status') IS NOT NULL
+	AND to_regclass('bf_send_session') IS NOT NULL
+	AND to_regclass('bf_send_status') IS NOT NULL
+	AND to_regclass('bf_send_content') IS NOT NULL
+	AND to_regclass('bf_log') IS NOT NULL
+	AND to_regclass('bf_log_category') IS NOT NULL
+	AND to_regclass('bf_module_version') IS NOT NULL
+	AND to_regclass('bf_client_module') IS NOT NULL
+	THEN 1 ELSE 0 END
