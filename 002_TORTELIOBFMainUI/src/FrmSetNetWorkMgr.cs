@@ -346,9 +346,9 @@ namespace TORTELIO.BFMainUI
 					colNetMask,
 					colNetMgrIP});
 
-			grdNetWork.TableStyles.AddRange(
-				new System.Windows.Forms.DataGridTableStyle[] {
-					tbsNetWork});
+			// The grid is already bound to dt: a style added alone is applied to it at once, also under
+			// Mono, whose DataGrid ignores styles added through AddRange after the data source is set.
+			grdNetWork.TableStyles.Add(tbsNetWork);
 
 			//保存されているColumnの幅を画面に読込む
 			int nColCnt		= tbsNetWork.GridColumnStyles.Count;
