@@ -24,6 +24,32 @@ namespace TORTELIO.BFMainUI.Comm
 		/// </summary>
 		private IntPtr pItem        = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(LVITEM)));
 
+		/// <summary>
+		/// Mono の ListView はマネージコントロールで WM_NOTIFY を送らないため、
+		/// 選択変更イベントで同じ数え方をする
+		/// </summary>
+		/// <param name="e"></param>
+		protected override void OnControlAdded( ControlEventArgs e )
+		{
+			base.OnControlAdded( e );
+			if( e.Control is ListView && Type.GetType( "Mono.Runtime" ) != null )
+				((ListView)e.Control).ItemSelectionChanged += new ListViewItemSelectionChangedEventHandler( ListView_ItemSelectionChanged );
+		}
+
+		/// <summary>
+		/// 選択・選択解除(Mono)
+		/// </summary>
+		/// <param name="sender"></param>
+		/// <param name="e"></param>
+		private void ListView_ItemSelectionChanged( object sender, ListViewItemSelectionChangedEventArgs e )
+		{
+			if( e.Item.SubItems.Count < 2 ) return;
+			string str = e.Item.SubItems[1].Text;
+			int n = e.IsSelected ? 1 : -1;
+			if( str.Equals( JP_COMPUTER ) ) nComputerCount += n;
+			else if( str.Equals( JP_USER ) ) nUserCount += n;
+		}
+
 
 		/// <summary>
 		/// 通知処理
