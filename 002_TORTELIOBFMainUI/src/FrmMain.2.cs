@@ -710,7 +710,6 @@ namespace TORTELIO.BFMainUI
 			// 
 			// PolSet
 			// 
-			this.PolSet.ItemHeight = 12;
 			this.PolSet.Location = new System.Drawing.Point(40, 260);
 			this.PolSet.Name = "PolSet";
 			this.PolSet.Size = new System.Drawing.Size(224, 20);
@@ -766,7 +765,6 @@ namespace TORTELIO.BFMainUI
 			// SearchGroupList
 			// 
 			this.SearchGroupList.DropDownWidth = 240;
-			this.SearchGroupList.ItemHeight = 12;
 			this.SearchGroupList.Location = new System.Drawing.Point(24, 128);
 			this.SearchGroupList.Name = "SearchGroupList";
 			this.SearchGroupList.Size = new System.Drawing.Size(240, 20);
