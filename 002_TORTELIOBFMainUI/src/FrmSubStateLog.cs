@@ -72,7 +72,7 @@ namespace TORTELIO.BFMainUI
 			tableStyle.RowHeaderWidth = 0;
 			tableStyle.ReadOnly = true;
 			tableStyle.GridColumnStyles.AddRange(new DataGridColumnStyle[]{
-				NewColumn("日時", 0, 120),
+				NewColumn("日時", 0, 130),
 				NewColumn("サブマネージャ", 1, 110),
 				NewColumn("種類", 2, 60),
 				NewColumn("メッセージID", 3, 80),
