@@ -20,6 +20,9 @@ namespace TORTELIO.BFMainUI
 
 		private const string DB_CONNECT = "BFDBConnect.exe";
 
+		// 最後にフォーカスのあったツリーまたはリスト
+		private Control m_ctlLastActive = null;
+
 		/// <summary>
 		/// ツリー/リストの1行分の情報
 		/// </summary>
@@ -1189,6 +1192,10 @@ namespace TORTELIO.BFMainUI
 
 		private void tlbMain_ButtonClick(object sender, ToolBarButtonClickEventArgs e)
 		{
+			// Mono's toolbar takes the focus when clicked (Windows' does not), and the commands act
+			// on the selection of the tree or list that had it.
+			if(this.ActiveControl == tlbMain && m_ctlLastActive != null)
+				this.ActiveControl = m_ctlLastActive;
 			if(e.Button == tbbUpdate)
 				mnuUpdate_Click(sender, e);
 			else if(e.Button == tbbSendPolicyAll)
@@ -1234,6 +1241,7 @@ namespace TORTELIO.BFMainUI
 
 		private void tvwGroup_Enter(object sender, EventArgs e)
 		{
+			m_ctlLastActive = tvwGroup;
 			SetMenuStatus();
 		}
 
@@ -1247,6 +1255,7 @@ namespace TORTELIO.BFMainUI
 
 		private void lsvGroupInfo_Enter(object sender, EventArgs e)
 		{
+			m_ctlLastActive = lsvGroupInfo;
 			SetMenuStatus();
 		}
 

@@ -125,7 +125,7 @@ namespace TORTELIO.BFMainUI
 					}
 
 					//ファイル作成
-					fs = File.Create(strPath + "\\settings\\bfset.xml");
+					fs = File.Create(strPath + "\\Settings\\bfset.xml");
 					if(null == fs)
 					{
 						ShowErrorMsg(string.Format(Common.GetResourceString("MES_COMM_CREATEFILEFAILED"), strPath + "\\Settings\\bfset.xml"));	//FILE_CREATE_FAILED
@@ -268,7 +268,7 @@ namespace TORTELIO.BFMainUI
 						return;
 				}
 
-				FileStream fs = File.Create(strPath + "\\settings\\bfset.xml");
+				FileStream fs = File.Create(strPath + "\\Settings\\bfset.xml");
 				if(null == fs)
 				{
 					ShowErrorMsg(string.Format(Common.GetResourceString("MES_COMM_CREATEFILEFAILED"),strPath + "\\Settings\\bfset.xml"));	//FILE_CREATE_FAILED
