@@ -119,9 +119,11 @@ test_all() {
 	local s
 	for s in "${ALL_SERVICES[@]}"; do service "$s" up; done
 	install_path
-	local xunit="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+	# The runner goes beside the programs: Application.StartupPath is then bin/ in the tests as in the programs.
+	local xunit="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48"
+	cp "$xunit"/xunit.console.exe "$xunit"/xunit.console.exe.config "$xunit"/xunit.runner.*.dll "$BIN"/
 	local rc=0
-	(cd "$BIN" && mono "$xunit" "$BIN/BarrierFrame.Tests.dll" -parallel none -noshadow "$@") || rc=$?
+	(cd "$BIN" && mono "$BIN/xunit.console.exe" "$BIN/BarrierFrame.Tests.dll" -parallel none -noshadow "$@") || rc=$?
 	stop
 	return $rc
 }

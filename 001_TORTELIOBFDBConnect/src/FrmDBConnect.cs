@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Data;
 using System.Threading;
 using TORTELIO.BFDBConnect.Comm;
+using TORTELIO.BFMainUI.Comm;
 
 namespace TORTELIO.BFDBConnect
 {

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Threading;
 
-using TORTELIO.BFDBConnect.Comm;
+using TORTELIO.BFMainUI.Comm;
 
 
 namespace TORTELIO.BFDBConnect
@@ -42,6 +42,9 @@ namespace TORTELIO.BFDBConnect
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
+			// Mono sizes the window without a title bar while ControlBox is off and Text is still
+			// empty, which cuts the message and the button off: sized again now that Text is set.
+			this.ClientSize = this.ClientSize;
 			strDBDSNName = strDSNName;
 			strDBUserName = strUserName;
 			strDBPassword = strPassword;

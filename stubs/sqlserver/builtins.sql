@@ -29,3 +29,23 @@ BEGIN
 		CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat);
 	END IF;
 END $$;
+
+-- sp_configure(option, value) and RECONFIGURE (the proxy writes it as reconfigure()): the server options, kept
+-- as SQL Server keeps them in sys.configurations, the value set and the value in use after RECONFIGURE.
+-- BFDBConnect switches xp_cmdshell on this way after creating the objects; PostgreSQL has no such option
+-- and no script of the product's runs a command, so here the option is only recorded.
+SET client_min_messages = warning;
+CREATE TABLE IF NOT EXISTS sys_configurations (
+	name			text		PRIMARY KEY,
+	value			integer		NOT NULL,
+	value_in_use	integer
+);
+GRANT SELECT, INSERT, UPDATE ON sys_configurations TO PUBLIC;
+
+CREATE OR REPLACE FUNCTION sp_configure(text, integer) RETURNS void
+	LANGUAGE sql AS $$
+	INSERT INTO sys_configurations (name, value) VALUES (lower($1), $2)
+		ON CONFLICT (name) DO UPDATE SET value = excluded.value $$;
+
+CREATE OR REPLACE FUNCTION reconfigure() RETURNS void
+	LANGUAGE sql AS $$ UPDATE sys_configurations SET value_in_use = value $$;

@@ -6,8 +6,8 @@ included, SSL refused) and rewrites the text of Query and Parse messages: the T-
 the programs send (TOP, CONVERT with styles, ISNULL, DATEDIFF units, declare/exec of procedures,
 [dbo]., INSERT without INTO, UPDATE ... FROM the same table, a SELECT followed by INSERT, COUNT as
 int, quoted numbers in INSERT ... SELECT DISTINCT/UNION, LIKE without case). GETDATE, CHARINDEX,
-DATEDIFF and '+' on strings are functions of builtins.sql. Result columns are named as spelled in
-the statement, else in upper case, as SQL Server names them.
+DATEDIFF, '+' on strings, sp_configure and RECONFIGURE are functions of builtins.sql. Result columns
+are named as spelled in the statement, else in upper case, as SQL Server names them.
 
     sqlproxy.py LISTEN SERVER
 """
@@ -143,6 +143,8 @@ class Session:
 		s = sig(toks)
 		if s and toks[s[0]].up in ("EXEC", "EXECUTE"):
 			return self.exec_call(toks, s)
+		if s and toks[s[0]].up == "RECONFIGURE":
+			return "SELECT * FROM reconfigure()"
 		return join(self.expr(toks))
 
 	def declares(self, toks):

@@ -25,6 +25,11 @@ namespace TORTELIO.BFMainUI.Comm
 		public static OdbcConnection connection = null;
 		public static OdbcTransaction myTransaction = null;
 		public const string strSqlIniName = "sql.ini"; 
+		/// <summary>
+		/// The server setting BFDBConnect applies once the objects exist: lets the server run
+		/// operating system commands (xp_cmdshell, an advanced option).
+		/// </summary>
+		public const string strCmdShellSetting = "exec sp_configure 'show advanced options', 1;reconfigure;exec sp_configure 'xp_cmdshell', 1;reconfigure";
 
 		private static string strSqlPath = System.Windows.Forms.Application.StartupPath + "\\SQLComm\\";
 
@@ -393,6 +398,15 @@ namespace TORTELIO.BFMainUI.Comm
 			} 
 		}
 	
+		/// <summary>
+		/// Runs a server setting such as strCmdShellSetting. The server refuses sp_configure and
+		/// RECONFIGURE inside a transaction, so this comes after CreateDBObjects has committed.
+		/// </summary>
+		public static void SetCmdShell(string strSetting)
+		{
+			NonQuery(strSetting);
+		}
+
 		public static void ConnectDS(string strDSN,string strUID,string strPWD)
 		{
 			try
