@@ -3,9 +3,6 @@ using System.Data.Common;
 using System.Text;
 using System.Collections.Generic;
 
-using OrgImport.Comm.Def;
-using OrgImport.Comm.BLL;
-
 namespace OrgImport
 {
     public class ImportATTSql

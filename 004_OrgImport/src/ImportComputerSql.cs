@@ -126,7 +126,7 @@ namespace OrgImport
             // クラスIDの未取得状態の場合、検索する
             for (int nCount = 1; nCount < OrgImport.ClassList.Count; nCount++)
             {
-                if (OrgImport.ClassList[nCount][2] == tbl_COMPUTER[nNum].CLASS_NAME)
+                if (OrgImport.ClassList[nCount][4] == tbl_COMPUTER[nNum].CLASS_NAME)
                 {
                     tbl_COMPUTER[nNum].CLASS_ID = ImportClassSql.tbl_CLASS[nCount].CLASS_ID;
                     break;

@@ -95,7 +95,10 @@ namespace OrgImport.Comm
 			}
 		}
 
-		public static DataSet Fill(string QueryStr)
+		/// <summary>
+		/// The values in parameters are bound to the statement's "?" marks, in order.
+		/// </summary>
+		public static DataSet Fill(string QueryStr, params OdbcParameter[] parameters)
 		{
             Console.WriteLine(QueryStr);
 			try
@@ -107,6 +110,7 @@ namespace OrgImport.Comm
  			   	// transaction unless the command is enlisted in it.
  			   	if(myTransaction != null)
 					myCommand.Transaction = myTransaction;
+				myCommand.Parameters.AddRange(parameters);
 
 				OdbcDataAdapter myAdapter = new OdbcDataAdapter(myCommand);
 				myAdapter.Fill(Result);
@@ -119,7 +123,7 @@ namespace OrgImport.Comm
 			}
 		}
 	
-		public static int NonQuery(string sqlStr)
+		public static int NonQuery(string sqlStr, params OdbcParameter[] parameters)
 		{			
             Console.WriteLine(sqlStr);
 			try
@@ -128,6 +132,7 @@ namespace OrgImport.Comm
 				_sqlCommand.CommandTimeout = COMMAND_TIMEOUT;			
 				if (myTransaction != null)
 					_sqlCommand.Transaction = myTransaction;
+				_sqlCommand.Parameters.AddRange(parameters);
 				return _sqlCommand.ExecuteNonQuery();
 			}
 			catch(Exception e)
