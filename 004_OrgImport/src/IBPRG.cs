@@ -90,7 +90,7 @@ namespace OrgImport
             }
             else
             {
-                MessageBox.Show(this, Properties.Resources.MSG_COMM_DBERR,
+                MessageBox.Show(this, Properties.Resources.MSG_FRM_IMPORT_FAILED,
                     Properties.Resources.MSG_COMM_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             bCloseFlag = 0;

@@ -582,6 +582,12 @@ namespace OrgImport.Properties {
             }
         }
         
+        internal static string MSG_FRM_IMPORT_FAILED {
+            get {
+                return ResourceManager.GetString("MSG_FRM_IMPORT_FAILED", resourceCulture);
+            }
+        }
+        
         internal static string MSG_FRM_IMPORT_OVER {
             get {
                 return ResourceManager.GetString("MSG_FRM_IMPORT_OVER", resourceCulture);
