@@ -1,5 +1,6 @@
 -- BarrierFrame SQLComm: US_DEPARTMENT_M, companies and departments (the organisation tree).
 -- DEP_UID '0299999999' with DEP_CODE 'UNKNOWN' is the not-registered node (mi-touroku), kept by every import.
+-- DEP_UID '0' (DEP_CLASS_CODE 98) is the root, the parent of the companies, which the export writes first.
 CREATE TABLE IF NOT EXISTS us_department_m (
 	dep_uid				varchar(10)		NOT NULL,
 	p_dep_uid			varchar(10),
@@ -26,5 +27,6 @@ CREATE TABLE IF NOT EXISTS us_department_m (
 );
 
 INSERT INTO us_department_m (dep_uid, p_dep_uid, dep_code, dep_name, dep_class_code, co_uid, co_code, co_name, show_order)
-	VALUES ('0299999999', '0', 'UNKNOWN', U&'\672A\767B\9332', 99, '0', '0', U&'\672A\767B\9332', 99)
+	VALUES ('0', '9999999999', '0', NULL, 98, '0', '0', NULL, 0),
+		('0299999999', '0', 'UNKNOWN', U&'\672A\767B\9332', 99, '0', '0', U&'\672A\767B\9332', 99)
 	ON CONFLICT DO NOTHING;
