@@ -1,0 +1,240 @@
+using System;
+using System.Data;
+using System.Data.Odbc;
+using System.IO;
+using System.Windows.Forms;
+using TORTELIO.BFMainUI;
+using TORTELIO.BFMainUI.Comm;
+using Xunit;
+
+namespace BarrierFrame.Tests
+{
+	// The console's dialogs FrmSetUser, FrmSetPolicySet and FrmWaitProc, driven through their own handlers on the
+	// SQL Server stand-in (DSN BarrierFrame, login bf/bf, as stubs/sqlserver creates it).
+	public class ConsoleFormsTests
+	{
+		// Connects as FrmMain.InitDB does and lets CAccessDB create the database objects from bin/SQLComm when they
+		// are missing (the console asks MES_COMM_CREATEDB first). The test runner is not the console, so the SQLComm
+		// folder CAccessDB takes from Application.StartupPath is pointed at bin/.
+		static void OpenDatabase()
+		{
+			if (CAccessDB.connection != null)
+				return;
+			typeof(CAccessDB).GetField("strSqlPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+				.SetValue(null, AppDomain.CurrentDomain.BaseDirectory + "SQLComm\\");
+			CAccessDB.ConnectDS("BarrierFrame", "bf", "bf");
+			if (!CAccessDB.isTableOK())
+				CAccessDB.CreateDBObjects();
+		}
+
+		static OdbcParameter P(object value)
+		{
+			return new OdbcParameter { Value = value };
+		}
+
+		// A department of its own for each test, as FrmSetGroup writes one.
+		static string NewDepartment()
+		{
+			string strDepUID = "02" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+			CAccessDB.NonQuery("insert into US_DEPARTMENT_M (DEP_UID,P_DEP_UID,DEP_CODE,DEP_NAME,DEP_CLASS_CODE,CO_UID,CO_CODE,CO_NAME,SHOW_ORDER) " +
+				"values (?,'0',?,?,99,?,?,?,1)", P(strDepUID), P(strDepUID.Substring(1)), P("営業部"), P("01" + strDepUID.Substring(2)),
+				P(strDepUID.Substring(1)), P("営業部"));
+			return strDepUID;
+		}
+
+		// Closes every message box that opens while the dialog's handler runs (Mono's MessageBox is a Form in
+		// Application.OpenForms), answering Yes (an OK box ignores the answer); keeps the texts it closed.
+		sealed class MessageBoxCloser : IDisposable
+		{
+			readonly Timer timer = new Timer { Interval = 100 };
+			public readonly System.Collections.Generic.List<string> Texts = new System.Collections.Generic.List<string>();
+			readonly System.Collections.Generic.List<Form> closed = new System.Collections.Generic.List<Form>();
+
+			public MessageBoxCloser()
+			{
+				timer.Tick += delegate {
+					foreach (Form form in Application.OpenForms)
+					{
+						if (!form.GetType().Name.Contains("MessageBox") || closed.Contains(form))
+							continue;
+						closed.Add(form);
+						Texts.Add(MessageText(form));
+						form.DialogResult = DialogResult.Yes;
+						return;
+					}
+				};
+				timer.Start();
+			}
+
+			static string MessageText(Form form)
+			{
+				System.Reflection.FieldInfo fi = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+				return fi == null ? form.Text : (string)fi.GetValue(form);
+			}
+
+			// The message boxes are owned by the dialog: disposed here, on this thread, not by the finalizer.
+			public void Dispose()
+			{
+				timer.Stop();
+				timer.Dispose();
+				foreach (Form form in closed)
+					form.Dispose();
+			}
+		}
+
+		static void SetText(Form form, string field, string text)
+		{
+			((TextBox)Priv.Get(form, field)).Text = text;
+		}
+
+		[Fact]
+		public void UserCreatedUnderADepartmentIsWrittenToTheFourTables()
+		{
+			OpenDatabase();
+			string strDepUID = NewDepartment();
+
+			using (FrmSetUser form = new FrmSetUser(strDepUID, null, null, 3, true))
+			{
+				SetText(form, "txtName", "山田 太郎");
+				SetText(form, "txtAccount", @"EIGYO\yamada");
+				Priv.Call(form, "btnOK_Click", form, EventArgs.Empty);
+				Assert.Equal(DialogResult.OK, form.DialogResult);
+			}
+
+			string strMemberUID = FrmMain.strCreatedUID;
+			Assert.StartsWith("03", strMemberUID);
+			Assert.Equal("山田 太郎", CAccessDB.GetADataString("select MBR_NAME from US_MEMBER_M where MBR_UID=?", P(strMemberUID)));
+			Assert.Equal("営業部", CAccessDB.GetADataString("select DEP_NAME from US_ATTACHED_M where MBR_UID=? and DEP_UID=?", P(strMemberUID), P(strDepUID)));
+			DataTable dt = CAccessDB.Fill("select LOGIN_ACCOUNT,COMPUTER_NAME,PRIORITY_ID from BF_USER_M where MBR_UID=? and DEP_UID=?", P(strMemberUID), P(strDepUID)).Tables[0];
+			Assert.Equal(1, dt.Rows.Count);
+			Assert.Equal(@"EIGYO\yamada", dt.Rows[0]["LOGIN_ACCOUNT"].ToString());
+			Assert.Equal("*", dt.Rows[0]["COMPUTER_NAME"].ToString());
+			Assert.Equal("1", dt.Rows[0]["PRIORITY_ID"].ToString());
+			Assert.Equal("0", CAccessDB.GetADataString("select count(*) from BF_CLASS_USER_M where MBR_UID=?", P(strMemberUID)));
+		}
+
+		// Creates a user through the dialog's OK button; returns its DialogResult and the messages it showed.
+		static DialogResult CreateUser(string strDepUID, string strClassID, string strName, string strAccount, out string[] astrMessages)
+		{
+			using (FrmSetUser form = new FrmSetUser(strDepUID, strClassID, null, strClassID == null ? 3 : 4, true))
+			using (MessageBoxCloser closer = new MessageBoxCloser())
+			{
+				SetText(form, "txtName", strName);
+				SetText(form, "txtAccount", strAccount);
+				Priv.Call(form, "btnOK_Click", form, EventArgs.Empty);
+				astrMessages = closer.Texts.ToArray();
+				return form.DialogResult;
+			}
+		}
+
+		[Fact]
+		public void AnAccountOnAnyComputerIsRegisteredOnceInADepartmentAndOnceInEachClass()
+		{
+			OpenDatabase();
+			string strDepUID = NewDepartment();
+			string strClassID = "51" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+			CAccessDB.NonQuery("insert into BF_CLASS_M (CLASS_ID,DEP_UID,CLASS_NAME) values (?,?,?)", P(strClassID), P(strDepUID), P("開発"));
+			string[] astrMessages;
+
+			Assert.Equal(DialogResult.OK, CreateUser(strDepUID, null, "佐藤", "sato", out astrMessages));
+
+			// The same account on any computer again in the department: refused, nothing written.
+			Assert.NotEqual(DialogResult.OK, CreateUser(strDepUID, null, "佐藤 二郎", "sato", out astrMessages));
+			Assert.Equal(new[] { "同じログインアカウントが既に登録されています。" }, astrMessages);
+			Assert.Equal("1", CAccessDB.GetADataString("select count(*) from BF_USER_M where DEP_UID=? and LOGIN_ACCOUNT='sato'", P(strDepUID)));
+
+			// In a class of the department it is another group: allowed, and the member joins the class.
+			Assert.Equal(DialogResult.OK, CreateUser(strDepUID, strClassID, "佐藤 二郎", "sato", out astrMessages));
+			Assert.Equal(strClassID, CAccessDB.GetADataString("select CLASS_ID from BF_CLASS_USER_M where MBR_UID=?", P(FrmMain.strCreatedUID)));
+		}
+
+		[Fact]
+		public void PolicySetAddedWithOneProductFile()
+		{
+			OpenDatabase();
+			Assert.True(CProfile.theProfile.LoadAll());
+			CProfile.PRODUCT_INFO product = (CProfile.PRODUCT_INFO)CProfile.theProfile.GetAllProducts()[0];
+			string strFileName = "T" + Guid.NewGuid().ToString("N").Substring(0, 8) + "." + product.strProductExtraName;
+			string strFile = Path.Combine(product.strProductDefinePath.Replace('\\', '/'), strFileName);
+			File.WriteAllText(strFile, "policy");
+			try
+			{
+				string strName = "標準 " + strFileName;
+				using (FrmSetPolicySet form = new FrmSetPolicySet())
+				{
+					SetText(form, "txtName", strName);
+					Priv.Call(form, "btnAdd_Click", form, EventArgs.Empty);
+					CheckedListBox clbFiles = (CheckedListBox)Priv.Get(form, "clbFiles");
+					clbFiles.SetItemChecked(clbFiles.Items.IndexOf(strFileName), true);
+					Priv.Call(form, "btnOK_Click", form, EventArgs.Empty);
+					Assert.Equal(DialogResult.OK, form.DialogResult);
+				}
+
+				string strID = CAccessDB.GetADataString("select POLICYSET_ID from BF_PLICYSET_M where POLICYSET_NAME=?", P(strName));
+				Assert.NotEqual("", strID);
+				DataTable dt = CAccessDB.Fill("select PRODUCT_ID,FILE_NAME from BF_PLICY_M where POLICYSET_ID=?", P(int.Parse(strID))).Tables[0];
+				Assert.Equal(1, dt.Rows.Count);
+				// FrmMain.4.cs reads PRODUCT_ID with GetHashCode and splits FILE_NAME at ';'.
+				Assert.Equal(product.nProductID, dt.Rows[0]["PRODUCT_ID"].GetHashCode());
+				Assert.Equal(strFileName, dt.Rows[0]["FILE_NAME"].ToString());
+			}
+			finally
+			{
+				File.Delete(strFile);
+			}
+		}
+
+		[Fact]
+		public void PolicySetInUseIsNotDeleted()
+		{
+			OpenDatabase();
+			string strName = "使用中 " + Guid.NewGuid().ToString("N").Substring(0, 8);
+			CAccessDB.NonQuery("insert into BF_PLICYSET_M (POLICYSET_NAME) values (?)", P(strName));
+			int nID = int.Parse(CAccessDB.GetADataString("select POLICYSET_ID from BF_PLICYSET_M where POLICYSET_NAME=?", P(strName)));
+			CAccessDB.NonQuery("insert into BF_DEPARTMENT_M (DEP_UID,POLICYSET_ID,PRIORITY_ID) values (?,?,1)", P(NewDepartment()), P(nID));
+
+			using (FrmSetPolicySet form = new FrmSetPolicySet())
+			{
+				ListBox lstPolicySet = (ListBox)Priv.Get(form, "lstPolicySet");
+				for (int i = 0; i < lstPolicySet.Items.Count; i++)
+				{
+					if (lstPolicySet.Items[i].ToString() == strName)
+						lstPolicySet.SelectedIndex = i;
+				}
+				using (MessageBoxCloser closer = new MessageBoxCloser())
+				{
+					Priv.Call(form, "btnDelete_Click", form, EventArgs.Empty);
+					Assert.Equal(new[] { "選択したポリシーセットを削除しますか？", "ポリシーセット[" + strName + "]は使用されているため削除できません。" }, closer.Texts.ToArray());
+				}
+				Priv.Call(form, "btnOK_Click", form, EventArgs.Empty);
+			}
+			Assert.Equal(strName, CAccessDB.GetADataString("select POLICYSET_NAME from BF_PLICYSET_M where POLICYSET_ID=?", P(nID)));
+		}
+
+		[Fact]
+		public void WaitProcReturnsWhenItsProgramEnds()
+		{
+			// As 組織インポート starts OrgImport.exe: the program beside the console, a "\" path. RALLAZA without
+			// arguments ends at once.
+			string strFolder = Common.EndWith(AppDomain.CurrentDomain.BaseDirectory, "\\");
+			using (FrmWaitProc form = new FrmWaitProc(strFolder + "RALLAZA.exe"))
+			{
+				System.Diagnostics.Process process = (System.Diagnostics.Process)Priv.Get(form, "m_process");
+				Timer guard = new Timer { Interval = 60000 };
+				guard.Tick += delegate { guard.Stop(); process.Kill(); };
+				guard.Start();
+				DateTime start = DateTime.Now;
+				DialogResult result = form.ShowDialog();
+				guard.Stop();
+				guard.Dispose();
+
+				Assert.Equal(DialogResult.OK, result);
+				Assert.True(process.HasExited);
+				Assert.True((DateTime.Now - start).TotalSeconds < 60);
+			}
+
+			// A program that is not there: the constructor throws, and mnuImportGroup_Click shows the message.
+			Assert.ThrowsAny<Exception>(() => new FrmWaitProc(strFolder + "NoSuchProgram.exe"));
+		}
+	}
+}
