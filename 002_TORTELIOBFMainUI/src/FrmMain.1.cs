@@ -1148,7 +1148,9 @@ namespace TORTELIO.BFMainUI
 		{
 			try
 			{
-				FrmWaitProc frmWaitProc = new FrmWaitProc(Common.EndWith(Application.StartupPath, "\\") + DB_CONNECT);
+				// The program's own folder (where it finds its assemblies) comes from this path, so it is
+				// joined with the system's separator.
+				FrmWaitProc frmWaitProc = new FrmWaitProc(System.IO.Path.Combine(Application.StartupPath, DB_CONNECT));
 				frmWaitProc.ShowDialog(this);
 				if(CAccessDB.connection != null)
 					CAccessDB.Close();
@@ -1178,7 +1180,7 @@ namespace TORTELIO.BFMainUI
 					WinAPI.SwitchToThisWindow(procs[0].MainWindowHandle, true);
 					return;
 				}
-				Process.Start(Common.EndWith(Application.StartupPath, "\\") + ORG_EXPORT);
+				Process.Start(System.IO.Path.Combine(Application.StartupPath, ORG_EXPORT));
 			}
 			catch(Exception exp)
 			{
