@@ -706,6 +706,7 @@ namespace TORTELIO.BFMainUI
 						DeleteUser(ti.strUserUID, ti.strDepUID, ti.strClassUID);
 						break;
 					case 6:
+						CAccessDB.NonQuery("DELETE FROM BF_PRODUCT_STATUS WHERE COMPUTER_ID = ?", new OdbcParameter("@COMPUTER_ID", ti.strComputerUID));
 						CAccessDB.NonQuery("DELETE FROM BF_COMPUTER_M WHERE COMPUTER_ID = ?", new OdbcParameter("@COMPUTER_ID", ti.strComputerUID));
 						break;
 				}
@@ -736,6 +737,7 @@ namespace TORTELIO.BFMainUI
 				DeleteUser(row["MBR_UID"].ToString(), strDepUID, null);
 
 			string[] strSQLs = {
+				"DELETE FROM BF_PRODUCT_STATUS WHERE COMPUTER_ID IN (SELECT COMPUTER_ID FROM BF_COMPUTER_M WHERE DEP_UID = ?)",
 				"DELETE FROM BF_COMPUTER_M WHERE DEP_UID = ?",
 				"DELETE FROM BF_USER_M WHERE DEP_UID = ?",
 				"DELETE FROM BF_DEPARTMENT_M WHERE DEP_UID = ?",
@@ -758,6 +760,8 @@ namespace TORTELIO.BFMainUI
 			foreach(DataRow row in ds.Tables[0].Rows)
 				DeleteUser(row["MBR_UID"].ToString(), row["DEP_UID"].ToString(), strClassUID);
 
+			CAccessDB.NonQuery("DELETE FROM BF_PRODUCT_STATUS WHERE COMPUTER_ID IN (SELECT COMPUTER_ID FROM BF_COMPUTER_M WHERE CLASS_ID = ?)",
+				new OdbcParameter("@CLASS_ID", strClassUID));
 			CAccessDB.NonQuery("DELETE FROM BF_COMPUTER_M WHERE CLASS_ID = ?", new OdbcParameter("@CLASS_ID", strClassUID));
 			CAccessDB.NonQuery("DELETE FROM BF_CLASS_M WHERE CLASS_ID = ?", new OdbcParameter("@CLASS_ID", strClassUID));
 		}
