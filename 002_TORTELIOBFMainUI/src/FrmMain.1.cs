@@ -243,10 +243,18 @@ namespace TORTELIO.BFMainUI
 				return;
 			if(this.InvokeRequired)
 			{
-				this.Invoke(new MethodInvoker(delegate { AddAllItems(items); }));
+				// From the search thread the items go over in parts, so that 検索終了 is taken in between.
+				for(int nStart = 0; nStart < items.Length; nStart += 100)
+				{
+					IsSearchStoped();
+					TOTAL_INFO[] part = new TOTAL_INFO[Math.Min(100, items.Length - nStart)];
+					Array.Copy(items, nStart, part, 0, part.Length);
+					this.Invoke(new MethodInvoker(delegate { AddAllItems(part); }));
+				}
 				return;
 			}
 
+			lsvGroupInfo.BeginUpdate();
 			foreach(TOTAL_INFO ti in items)
 			{
 				// UpdateItem writes every column, so each item gets one sub-item per column first.
@@ -259,6 +267,7 @@ namespace TORTELIO.BFMainUI
 				UpdateItem(item, ti);
 				lsvGroupInfo.Items.Add(item);
 			}
+			lsvGroupInfo.EndUpdate();
 			SetStatusBarContent(0);
 		}
 
