@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Odbc;
 using System.IO;
@@ -10,29 +11,15 @@ using Xunit;
 namespace BarrierFrame.Tests
 {
 	// The console's dialogs FrmSetUser, FrmSetPolicySet and FrmWaitProc, driven through their own handlers on the
-	// SQL Server stand-in (DSN BarrierFrame, login bf/bf, as stubs/sqlserver creates it).
+	// stand-in's database with the product's objects (TestDatabase.Created).
 	public class ConsoleFormsTests
 	{
-		// Connects as FrmMain.InitDB does and lets CAccessDB create the database objects from bin/SQLComm when they
-		// are missing (the console asks MES_COMM_CREATEDB first). The test runner is not the console, so the SQLComm
-		// folder CAccessDB takes from Application.StartupPath is pointed at bin/.
-		static void OpenDatabase()
-		{
-			if (CAccessDB.connection != null)
-				return;
-			typeof(CAccessDB).GetField("strSqlPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-				.SetValue(null, AppDomain.CurrentDomain.BaseDirectory + "SQLComm\\");
-			CAccessDB.ConnectDS("BarrierFrame", "bf", "bf");
-			if (!CAccessDB.isTableOK())
-				CAccessDB.CreateDBObjects();
-		}
-
 		static OdbcParameter P(object value)
 		{
 			return new OdbcParameter { Value = value };
 		}
 
-		// A department of its own for each test, as FrmSetGroup writes one.
+		// A company row of the tree, as FrmSetGroup writes one.
 		static string NewDepartment()
 		{
 			string strDepUID = "02" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
@@ -42,64 +29,33 @@ namespace BarrierFrame.Tests
 			return strDepUID;
 		}
 
-		// Closes every message box that opens while the dialog's handler runs (Mono's MessageBox is a Form in
-		// Application.OpenForms), answering Yes (an OK box ignores the answer); keeps the texts it closed.
-		sealed class MessageBoxCloser : IDisposable
-		{
-			readonly Timer timer = new Timer { Interval = 100 };
-			public readonly System.Collections.Generic.List<string> Texts = new System.Collections.Generic.List<string>();
-			readonly System.Collections.Generic.List<Form> closed = new System.Collections.Generic.List<Form>();
-
-			public MessageBoxCloser()
-			{
-				timer.Tick += delegate {
-					foreach (Form form in Application.OpenForms)
-					{
-						if (!form.GetType().Name.Contains("MessageBox") || closed.Contains(form))
-							continue;
-						closed.Add(form);
-						Texts.Add(MessageText(form));
-						form.DialogResult = DialogResult.Yes;
-						return;
-					}
-				};
-				timer.Start();
-			}
-
-			static string MessageText(Form form)
-			{
-				System.Reflection.FieldInfo fi = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-				return fi == null ? form.Text : (string)fi.GetValue(form);
-			}
-
-			// The message boxes are owned by the dialog: disposed here, on this thread, not by the finalizer.
-			public void Dispose()
-			{
-				timer.Stop();
-				timer.Dispose();
-				foreach (Form form in closed)
-					form.Dispose();
-			}
-		}
-
 		static void SetText(Form form, string field, string text)
 		{
 			((TextBox)Priv.Get(form, field)).Text = text;
 		}
 
+		// Creates a user through the dialog's OK button, as 新規作成 > ユーザ opens it under a department (parent type 3)
+		// or a class (4); returns its DialogResult and the texts of the messages it showed.
+		static DialogResult CreateUser(string strDepUID, string strClassID, string strName, string strAccount, out List<string> texts)
+		{
+			using (FrmSetUser form = new FrmSetUser(strDepUID, strClassID, null, strClassID == null ? 3 : 4, true))
+			{
+				SetText(form, "txtName", strName);
+				SetText(form, "txtAccount", strAccount);
+				texts = Dialogs.Answer(DialogResult.OK, () => Priv.Call(form, "btnOK_Click", form, EventArgs.Empty));
+				return form.DialogResult;
+			}
+		}
+
 		[Fact]
 		public void UserCreatedUnderADepartmentIsWrittenToTheFourTables()
 		{
-			OpenDatabase();
+			TestDatabase.Created();
 			string strDepUID = NewDepartment();
+			List<string> texts;
 
-			using (FrmSetUser form = new FrmSetUser(strDepUID, null, null, 3, true))
-			{
-				SetText(form, "txtName", "山田 太郎");
-				SetText(form, "txtAccount", @"EIGYO\yamada");
-				Priv.Call(form, "btnOK_Click", form, EventArgs.Empty);
-				Assert.Equal(DialogResult.OK, form.DialogResult);
-			}
+			Assert.Equal(DialogResult.OK, CreateUser(strDepUID, null, "山田 太郎", @"EIGYO\yamada", out texts));
+			Assert.Empty(texts);
 
 			string strMemberUID = FrmMain.strCreatedUID;
 			Assert.StartsWith("03", strMemberUID);
@@ -113,45 +69,31 @@ namespace BarrierFrame.Tests
 			Assert.Equal("0", CAccessDB.GetADataString("select count(*) from BF_CLASS_USER_M where MBR_UID=?", P(strMemberUID)));
 		}
 
-		// Creates a user through the dialog's OK button; returns its DialogResult and the messages it showed.
-		static DialogResult CreateUser(string strDepUID, string strClassID, string strName, string strAccount, out string[] astrMessages)
-		{
-			using (FrmSetUser form = new FrmSetUser(strDepUID, strClassID, null, strClassID == null ? 3 : 4, true))
-			using (MessageBoxCloser closer = new MessageBoxCloser())
-			{
-				SetText(form, "txtName", strName);
-				SetText(form, "txtAccount", strAccount);
-				Priv.Call(form, "btnOK_Click", form, EventArgs.Empty);
-				astrMessages = closer.Texts.ToArray();
-				return form.DialogResult;
-			}
-		}
-
 		[Fact]
 		public void AnAccountOnAnyComputerIsRegisteredOnceInADepartmentAndOnceInEachClass()
 		{
-			OpenDatabase();
+			TestDatabase.Created();
 			string strDepUID = NewDepartment();
 			string strClassID = "51" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
 			CAccessDB.NonQuery("insert into BF_CLASS_M (CLASS_ID,DEP_UID,CLASS_NAME) values (?,?,?)", P(strClassID), P(strDepUID), P("開発"));
-			string[] astrMessages;
+			List<string> texts;
 
-			Assert.Equal(DialogResult.OK, CreateUser(strDepUID, null, "佐藤", "sato", out astrMessages));
+			Assert.Equal(DialogResult.OK, CreateUser(strDepUID, null, "佐藤", "sato", out texts));
 
 			// The same account on any computer again in the department: refused, nothing written.
-			Assert.NotEqual(DialogResult.OK, CreateUser(strDepUID, null, "佐藤 二郎", "sato", out astrMessages));
-			Assert.Equal(new[] { "同じログインアカウントが既に登録されています。" }, astrMessages);
+			Assert.NotEqual(DialogResult.OK, CreateUser(strDepUID, null, "佐藤 二郎", "sato", out texts));
+			Assert.Equal(new[] { "同じログインアカウントが既に登録されています。" }, texts);
 			Assert.Equal("1", CAccessDB.GetADataString("select count(*) from BF_USER_M where DEP_UID=? and LOGIN_ACCOUNT='sato'", P(strDepUID)));
 
 			// In a class of the department it is another group: allowed, and the member joins the class.
-			Assert.Equal(DialogResult.OK, CreateUser(strDepUID, strClassID, "佐藤 二郎", "sato", out astrMessages));
+			Assert.Equal(DialogResult.OK, CreateUser(strDepUID, strClassID, "佐藤 二郎", "sato", out texts));
 			Assert.Equal(strClassID, CAccessDB.GetADataString("select CLASS_ID from BF_CLASS_USER_M where MBR_UID=?", P(FrmMain.strCreatedUID)));
 		}
 
 		[Fact]
 		public void PolicySetAddedWithOneProductFile()
 		{
-			OpenDatabase();
+			TestDatabase.Created();
 			Assert.True(CProfile.theProfile.LoadAll());
 			CProfile.PRODUCT_INFO product = (CProfile.PRODUCT_INFO)CProfile.theProfile.GetAllProducts()[0];
 			string strFileName = "T" + Guid.NewGuid().ToString("N").Substring(0, 8) + "." + product.strProductExtraName;
@@ -163,10 +105,14 @@ namespace BarrierFrame.Tests
 				using (FrmSetPolicySet form = new FrmSetPolicySet())
 				{
 					SetText(form, "txtName", strName);
-					Priv.Call(form, "btnAdd_Click", form, EventArgs.Empty);
-					CheckedListBox clbFiles = (CheckedListBox)Priv.Get(form, "clbFiles");
-					clbFiles.SetItemChecked(clbFiles.Items.IndexOf(strFileName), true);
-					Priv.Call(form, "btnOK_Click", form, EventArgs.Empty);
+					List<string> texts = Dialogs.Answer(DialogResult.OK, () =>
+					{
+						Priv.Call(form, "btnAdd_Click", form, EventArgs.Empty);
+						CheckedListBox clbFiles = (CheckedListBox)Priv.Get(form, "clbFiles");
+						clbFiles.SetItemChecked(clbFiles.Items.IndexOf(strFileName), true);
+						Priv.Call(form, "btnOK_Click", form, EventArgs.Empty);
+					});
+					Assert.Empty(texts);
 					Assert.Equal(DialogResult.OK, form.DialogResult);
 				}
 
@@ -187,8 +133,8 @@ namespace BarrierFrame.Tests
 		[Fact]
 		public void PolicySetInUseIsNotDeleted()
 		{
-			OpenDatabase();
-			string strName = "使用中 " + Guid.NewGuid().ToString("N").Substring(0, 8);
+			TestDatabase.Created();
+			string strName = "使用中";
 			CAccessDB.NonQuery("insert into BF_PLICYSET_M (POLICYSET_NAME) values (?)", P(strName));
 			int nID = int.Parse(CAccessDB.GetADataString("select POLICYSET_ID from BF_PLICYSET_M where POLICYSET_NAME=?", P(strName)));
 			CAccessDB.NonQuery("insert into BF_DEPARTMENT_M (DEP_UID,POLICYSET_ID,PRIORITY_ID) values (?,?,1)", P(NewDepartment()), P(nID));
@@ -196,17 +142,14 @@ namespace BarrierFrame.Tests
 			using (FrmSetPolicySet form = new FrmSetPolicySet())
 			{
 				ListBox lstPolicySet = (ListBox)Priv.Get(form, "lstPolicySet");
-				for (int i = 0; i < lstPolicySet.Items.Count; i++)
-				{
-					if (lstPolicySet.Items[i].ToString() == strName)
-						lstPolicySet.SelectedIndex = i;
-				}
-				using (MessageBoxCloser closer = new MessageBoxCloser())
+				lstPolicySet.SelectedIndex = 0;
+				// 削除: asked, answered yes, refused; OK then writes what is left.
+				List<string> texts = Dialogs.Answer(DialogResult.Yes, () =>
 				{
 					Priv.Call(form, "btnDelete_Click", form, EventArgs.Empty);
-					Assert.Equal(new[] { "選択したポリシーセットを削除しますか？", "ポリシーセット[" + strName + "]は使用されているため削除できません。" }, closer.Texts.ToArray());
-				}
-				Priv.Call(form, "btnOK_Click", form, EventArgs.Empty);
+					Priv.Call(form, "btnOK_Click", form, EventArgs.Empty);
+				});
+				Assert.Equal(new[] { "選択したポリシーセットを削除しますか？", "ポリシーセット[使用中]は使用されているため削除できません。" }, texts);
 			}
 			Assert.Equal(strName, CAccessDB.GetADataString("select POLICYSET_NAME from BF_PLICYSET_M where POLICYSET_ID=?", P(nID)));
 		}
@@ -216,17 +159,19 @@ namespace BarrierFrame.Tests
 		{
 			// As 組織インポート starts OrgImport.exe: the program beside the console, a "\" path. RALLAZA without
 			// arguments ends at once.
-			string strFolder = Common.EndWith(AppDomain.CurrentDomain.BaseDirectory, "\\");
+			string strFolder = Common.EndWith(Application.StartupPath, "\\");
 			using (FrmWaitProc form = new FrmWaitProc(strFolder + "RALLAZA.exe"))
 			{
 				System.Diagnostics.Process process = (System.Diagnostics.Process)Priv.Get(form, "m_process");
-				Timer guard = new Timer { Interval = 60000 };
-				guard.Tick += delegate { guard.Stop(); process.Kill(); };
-				guard.Start();
 				DateTime start = DateTime.Now;
-				DialogResult result = form.ShowDialog();
-				guard.Stop();
-				guard.Dispose();
+				DialogResult result = DialogResult.None;
+				// The dialog cannot be closed while its program runs: a program still running after 50 s is ended
+				// (and the test fails).
+				Dialogs.Answer(DialogResult.OK, () => result = form.ShowDialog(), f =>
+				{
+					if ((DateTime.Now - start).TotalSeconds > 50 && !process.HasExited)
+						process.Kill();
+				});
 
 				Assert.Equal(DialogResult.OK, result);
 				Assert.True(process.HasExited);
