@@ -158,7 +158,7 @@ namespace BarrierFrame.Tests
 		public void WaitProcReturnsWhenItsProgramEnds()
 		{
 			// As 組織インポート starts OrgImport.exe: the program beside the console, a "\" path. RALLAZA without
-			// arguments ends at once.
+			// arguments ends at once, with 1.
 			string strFolder = Common.EndWith(Application.StartupPath, "\\");
 			using (FrmWaitProc form = new FrmWaitProc(strFolder + "RALLAZA.exe"))
 			{
@@ -175,6 +175,7 @@ namespace BarrierFrame.Tests
 
 				Assert.Equal(DialogResult.OK, result);
 				Assert.True(process.HasExited);
+				Assert.Equal(1, process.ExitCode);
 				Assert.True((DateTime.Now - start).TotalSeconds < 60);
 			}
 

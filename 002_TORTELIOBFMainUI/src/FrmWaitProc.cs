@@ -54,7 +54,9 @@ namespace TORTELIO.BFMainUI
 			//
 			InitializeComponent();
 
-			this.lblProgram.Text = System.IO.Path.GetFileName(strExePath.Replace('\\', '/'));
+			//ﾊﾟｽの区切りはｼｽﾃﾑのもの(Monoでは起動したﾌﾟﾛｸﾞﾗﾑがこのﾊﾟｽから自分のﾌｫﾙﾀﾞを決める)
+			string strFile = strExePath.Replace('\\', System.IO.Path.DirectorySeparatorChar);
+			this.lblProgram.Text = System.IO.Path.GetFileName(strFile);
 
 			// ｱｲｺﾝが読めない場合もﾌｫｰﾑは開く
 			try
@@ -70,8 +72,8 @@ namespace TORTELIO.BFMainUI
 			catch { }
 
 			//ﾌﾟﾛｸﾞﾗﾑの起動(起動できない場合は呼び出し元に例外を返す)
-			ProcessStartInfo startInfo = new ProcessStartInfo(strExePath);
-			startInfo.WorkingDirectory = System.IO.Path.GetDirectoryName(strExePath.Replace('\\', '/'));
+			ProcessStartInfo startInfo = new ProcessStartInfo(strFile);
+			startInfo.WorkingDirectory = System.IO.Path.GetDirectoryName(strFile);
 			m_process = Process.Start(startInfo);
 		}
 		#endregion
