@@ -23,7 +23,7 @@ export BF_SMTP_PORT="${BF_SMTP_PORT:-2525}"
 export BF_ENGINE_PORT="${BF_ENGINE_PORT:-53025}"
 
 PACKAGES=(mono-complete xvfb imagemagick xdotool unixodbc odbc-postgresql postgresql-15 python3 python3-aiosmtpd
-	gcc libc6-dev libmono-2.0-dev libx11-dev gcab libgcab-dev fp-utils xchm)
+	gcc libc6-dev libmono-2.0-dev libx11-dev gcab libgcab-dev fp-utils xchm twm)
 
 setup() {
 	apt-get update
@@ -62,6 +62,16 @@ display() {
 	done
 	echo "no free X display" >&2
 	return 1
+}
+
+# A window manager on the Xvfb this script opened, for the programs a user starts: without one, no window gets the
+# focus back when a dialog closes, and the console's list and tree no longer take clicks or keys.
+wm() {
+	[ -f "$WORK/xvfb.pid" ] && [ "$DISPLAY" = "$(cat "$WORK/xvfb.display")" ] || return 0
+	if [ -f "$WORK/twm.pid" ] && kill -0 "$(cat "$WORK/twm.pid")" 2>/dev/null; then return 0; fi
+	twm >/dev/null 2>&1 &
+	echo $! >"$WORK/twm.pid"
+	sleep 1
 }
 
 # Each stand-in in stubs/NAME/ has a service.sh taking up|down; mail is Debian's aiosmtpd (Debian's python3), run here.
@@ -107,6 +117,10 @@ install_path() {
 stop() {
 	local s
 	for s in "${ALL_SERVICES[@]}"; do service "$s" down; done
+	if [ -f "$WORK/twm.pid" ]; then
+		kill "$(cat "$WORK/twm.pid")" 2>/dev/null || true
+		rm -f "$WORK/twm.pid"
+	fi
 	if [ -f "$WORK/xvfb.pid" ]; then
 		kill "$(cat "$WORK/xvfb.pid")" 2>/dev/null || true
 		rm -f "$WORK/xvfb.pid"
@@ -135,6 +149,7 @@ start() {
 	list="$(needs "$name")"
 	[ -f "$BIN/$name.exe" ] || build
 	display
+	wm
 	local s
 	for s in $list; do service "$s" up; done
 	install_path

@@ -12,8 +12,8 @@ namespace BarrierFrame.Tests
 	// database check, tree, columns) and driven through its own tree: the list and the menus of the node selected.
 	public class FrmMainTests
 	{
-		const string COMPANY = "0100000001";
-		const string DEPARTMENT = "0200000001";
+		internal const string COMPANY = "0100000001";
+		internal const string DEPARTMENT = "0200000001";
 
 		static OdbcParameter P(object value)
 		{
@@ -23,7 +23,7 @@ namespace BarrierFrame.Tests
 		// 本社 with the policy set 標準 (priority 中); its department 営業部 has no set of its own and holds the class
 		// 一課, the user 山田太郎 and the computer PC01 (policy set 0 = 未構成), which the engine reports as running
 		// SampleAgent, the product of the shipped settings (ID 3).
-		static void AddOrganisation()
+		internal static void AddOrganisation()
 		{
 			CAccessDB.NonQuery("insert into BF_PLICYSET_M (POLICYSET_ID, POLICYSET_NAME) values (1, ?)", P("標準"));
 			CAccessDB.NonQuery("insert into US_DEPARTMENT_M (DEP_UID,P_DEP_UID,DEP_CODE,DEP_NAME,DEP_CLASS_CODE,CO_UID,CO_CODE,CO_NAME,SHOW_ORDER) " +

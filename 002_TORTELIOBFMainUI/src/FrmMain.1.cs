@@ -1087,6 +1087,9 @@ namespace TORTELIO.BFMainUI
 						strName = CAccessDB.GetADataString("SELECT DEP_NAME FROM US_DEPARTMENT_M WHERE DEP_UID = ?", new OdbcParameter("@DEP_UID", ti.strDepUID));
 					tvwGroup.ReName(node, strName);
 				}
+				// 検索結果は検索した時の内容なので、変更したものを読み直す
+				if(tvwGroup.SelectedNode == tvwGroup.nodeSearchResult)
+					ReloadSearchResult(ti);
 			}
 			catch(Exception exc)
 			{
@@ -1094,6 +1097,38 @@ namespace TORTELIO.BFMainUI
 			}
 			FillListView();
 			SelectObj(ti);
+		}
+
+		/// <summary>
+		/// 検索結果のユーザまたはコンピュータをDBから読み直す
+		/// </summary>
+		private void ReloadSearchResult(TOTAL_INFO ti)
+		{
+			TOTAL_INFO[] tiResults = (ti.nType == (int)TYPE_INFO.TYPE_COMPUTER) ? arrComp : arrUser;
+			if(tiResults == null)
+				return;
+			TreeNode node = GetGroupNode(ti.strDepUID, ti.strClassUID);
+			TOTAL_INFO tiParent = GetSelfInfo(node, null);
+			TOTAL_INFO[] tiNew;
+			if(ti.nType == (int)TYPE_INFO.TYPE_COMPUTER)
+				tiNew = GetComputerInfo(tvwGroup.GetPath(node), ti.strDepUID, ti.strClassUID, tiParent.strPolicySetID,
+					GetPolicySetBaseName(tiParent), tiParent.strPriorityID, tiParent.strPriorityName);
+			else
+				tiNew = GetUserInfo(true, tvwGroup.GetPath(node), ti.strDepUID, ti.strClassUID, ti.strUserUID, tiParent.strPolicySetID,
+					GetPolicySetBaseName(tiParent), tiParent.strPriorityID, tiParent.strPriorityName);
+			if(tiNew == null)
+				return;
+			foreach(TOTAL_INFO tiItem in tiNew)
+			{
+				if(tiItem.strComputerUID != ti.strComputerUID || tiItem.strUserUID != ti.strUserUID)
+					continue;
+				for(int i = 0; i < tiResults.Length; i++)
+				{
+					if(tiResults[i].nType == ti.nType && tiResults[i].strComputerUID == ti.strComputerUID
+						&& tiResults[i].strUserUID == ti.strUserUID && tiResults[i].strDepUID == ti.strDepUID)
+						tiResults[i] = tiItem;
+				}
+			}
 		}
 
 		private void mnuPopProperty_Click(object sender, EventArgs e)

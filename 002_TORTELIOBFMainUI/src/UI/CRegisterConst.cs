@@ -28,9 +28,11 @@ namespace TORTELIO.BFMainUI.UI
 
 		public const string CURRENTPATH_DEFAULT	= "";
 		public const int TYPE_DEFAULT		= 0;
-		public const int WIDTH_DEFAULT		= 800;
-		public const int HEIGHT_DEFAULT		= 600;
-		public const int TREEWIDTH_DEFAULT	= 250;
+		// 既定値は画面設計のツリー幅と、設計の配置(Mono はフォントに合わせて約1.2倍にする)で
+		// 検索パネルとステータスバーの文字が収まる画面の大きさ
+		public const int WIDTH_DEFAULT		= 1024;
+		public const int HEIGHT_DEFAULT		= 720;
+		public const int TREEWIDTH_DEFAULT	= 416;
 		public const int STATE_DEFAULT		= 0;
 		public const int TOP_DEFAULT		= 0;
 		public const int LEFT_DEFAULT		= 0;
