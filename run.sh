@@ -87,12 +87,12 @@ smtp() {
 	fi
 }
 
-ALL_SERVICES=(sqlserver engine smtp)
+ALL_SERVICES=(sqlserver wkflow engine smtp)
 
 needs() {
 	case "$1" in
 		RALLAZA) echo smtp ;;
-		BFMainUI) echo sqlserver engine smtp ;;
+		BFMainUI) echo sqlserver wkflow engine smtp ;;
 		BFDBConnect | OrgImport | OrgExport) echo sqlserver ;;
 		*) echo "unknown program $1 (BFDBConnect BFMainUI RALLAZA OrgImport OrgExport)" >&2; return 1 ;;
 	esac

@@ -578,14 +578,18 @@ namespace TORTELIO.BFMainUI
                 // allow multiple selection.
                 if (GetSendFile.FileNames.Length > 0)
                 {
-                    String strGetSendFile = GetSendFile.FileName;
+                    // パスは "\" 区切りで扱う(Mono のダイアログは "/" 区切りで返す)
+                    String strGetSendFile = GetSendFile.FileName.Replace(Path.DirectorySeparatorChar, '\\');
                     int count = this.dtSendFile.Rows.Count;
                     drSendFile = dtSendFile.NewRow(); 
                     drSendFile[0] = strGetSendFile;
                     drSendFile[1] = "";
                     drSendFile[2] = false;
                     drSendFile[3] = SEL_NOT;
+                    // Mono の DataGrid は空の一覧に最初の行が入ると現在セルが動かなくなるため、つなぎ直す
+                    if (count == 0) this.grdSendFile.DataSource = null;
                     this.dtSendFile.Rows.Add(drSendFile);
+                    if (count == 0) this.grdSendFile.DataSource = this.dtSendFile;
 
                     int count1 = dtSendFile.Rows.Count;
                     // The very first row gets its cChoose mark and grid selection set directly.
@@ -2150,6 +2154,9 @@ namespace TORTELIO.BFMainUI
             int grdCount = dtSendFile.Rows.Count;
             bool Check = false;
 
+            // Mono はセルの編集ボックスにフォーカスが移る時にもこのイベントを起こす(一覧に入ったのではない)
+            if (this.ActiveControl != this.grdSendFile)
+                return;
             if (grdCount > 0)
             {
                 // While the grid has focus, the form has no accept or cancel button, so Enter and

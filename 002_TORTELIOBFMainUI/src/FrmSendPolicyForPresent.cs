@@ -114,7 +114,8 @@ namespace TORTELIO.BFMainUI {
                     for (j = 0; j < nFileCount; j++) {
                         strFileName = System.IO.Path.GetExtension(strCurrentFiles[j]).ToLower();
                         if (strFileName == strProductExName) {
-                            aryFile.Add(strCurrentFiles[j]);
+                            // パスは "\" 区切りで扱う(Mono は "/" で区切って返す)
+                            aryFile.Add(strCurrentFiles[j].Replace(Path.DirectorySeparatorChar, '\\'));
                         }
                     }              
                 } // end of i

@@ -101,8 +101,9 @@ namespace TORTELIO.BFMainUI {
 					int nLen = files.Length;
 					for (int j = 0; j < nLen ; j++) {
 						string ext = Path.GetExtension(files[j]).ToLower();
+						// パスは "\" 区切りで扱う(Mono は "/" で区切って返す)
 						if (ext == strFileExtra)
-							aryFile.Add(files[j]);
+							aryFile.Add(files[j].Replace(Path.DirectorySeparatorChar, '\\'));
 					}
 				}
 

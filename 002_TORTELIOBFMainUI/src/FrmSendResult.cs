@@ -587,6 +587,8 @@ namespace TORTELIO.BFMainUI
 
 					DataSet dsTemp = CAccessDB.Fill(strsql);
 
+					// Mono の DataGrid は空の一覧に最初の行が入ると行を表示せず現在行も動かなくなるため、読み込んでからつなぐ
+					grdSendStatus.DataSource = null;
 					foreach(DataRow dr in dsTemp.Tables[0].Rows)
 					{
 						// 配信状態データグリッドに配信状態データを読み込む
@@ -597,6 +599,7 @@ namespace TORTELIO.BFMainUI
 						this.dr[3] = dr[3].ToString();
 						dataTable.Rows.Add(this.dr);
 					}
+					grdSendStatus.DataSource = dataTable;
 				}
 			}
 			catch(Exception ex)
