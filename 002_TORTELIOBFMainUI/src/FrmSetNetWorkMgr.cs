@@ -845,9 +845,18 @@ namespace TORTELIO.BFMainUI
 			for(int i=0;i<dt.Columns.Count;i++)
 				dr[i] = "";
 
+			// 空のグリッドへの最初の行は、バインドを外して追加する(Monoのグリッドは最初の行の位置変更を
+			// 行の作成より先に受けて失敗し、以後カレントセルを変えられなくなるため)
+			bool bFirstRow = (dt.Rows.Count == 0);
+			if(bFirstRow)
+				grdNetWork.DataSource = null;
+
 			dt.Rows.Add(dr);
 
 			dt.AcceptChanges();
+
+			if(bFirstRow)
+				grdNetWork.DataSource = dt;
 
 			SetCellCurrent(dt.Rows.Count-1, COL_NET_IP);
 
