@@ -474,7 +474,7 @@ namespace BarrierFrame.Tests
 
 				Assert.Equal(new[] { "選択した配信結果を削除しますか？" },
 					Dialogs.Answer(DialogResult.Yes, () => Priv.Call(form, "btnDelete_Click", form, EventArgs.Empty)));
-				Assert.Equal(1, history.Items.Count);
+				Assert.Single(history.Items);
 			}
 			foreach (string strTable in new[] { "BF_SEND_SESSION", "BF_SEND_STATUS", "BF_SEND_CONTENT" })
 				Assert.Equal("0", CAccessDB.GetADataString("select count(*) from " + strTable + " where SEND_SESSION_ID=1"));
