@@ -23,7 +23,7 @@ export BF_SMTP_PORT="${BF_SMTP_PORT:-2525}"
 export BF_ENGINE_PORT="${BF_ENGINE_PORT:-53025}"
 
 PACKAGES=(mono-complete xvfb imagemagick xdotool unixodbc odbc-postgresql postgresql-15 python3 python3-aiosmtpd
-	gcc libc6-dev libmono-2.0-dev libx11-dev gcab libgcab-dev fp-utils xchm twm)
+	gcc libc6-dev libmono-2.0-dev libx11-dev gcab libgcab-dev fp-utils xchm openbox)
 
 setup() {
 	apt-get update
@@ -68,9 +68,9 @@ display() {
 # focus back when a dialog closes, and the console's list and tree no longer take clicks or keys.
 wm() {
 	[ -f "$WORK/xvfb.pid" ] && [ "$DISPLAY" = "$(cat "$WORK/xvfb.display")" ] || return 0
-	if [ -f "$WORK/twm.pid" ] && kill -0 "$(cat "$WORK/twm.pid")" 2>/dev/null; then return 0; fi
-	twm >/dev/null 2>&1 &
-	echo $! >"$WORK/twm.pid"
+	if [ -f "$WORK/wm.pid" ] && kill -0 "$(cat "$WORK/wm.pid")" 2>/dev/null; then return 0; fi
+	openbox >/dev/null 2>&1 &
+	echo $! >"$WORK/wm.pid"
 	sleep 1
 }
 
@@ -117,9 +117,9 @@ install_path() {
 stop() {
 	local s
 	for s in "${ALL_SERVICES[@]}"; do service "$s" down; done
-	if [ -f "$WORK/twm.pid" ]; then
-		kill "$(cat "$WORK/twm.pid")" 2>/dev/null || true
-		rm -f "$WORK/twm.pid"
+	if [ -f "$WORK/wm.pid" ]; then
+		kill "$(cat "$WORK/wm.pid")" 2>/dev/null || true
+		rm -f "$WORK/wm.pid"
 	fi
 	if [ -f "$WORK/xvfb.pid" ]; then
 		kill "$(cat "$WORK/xvfb.pid")" 2>/dev/null || true
