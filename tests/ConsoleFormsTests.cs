@@ -131,27 +131,28 @@ namespace BarrierFrame.Tests
 		}
 
 		[Fact]
-		public void PolicySetInUseIsNotDeleted()
+		public void PolicySetDeletedOnOK()
 		{
 			TestDatabase.Created();
-			string strName = "使用中";
+			string strName = "削除";
 			CAccessDB.NonQuery("insert into BF_PLICYSET_M (POLICYSET_NAME) values (?)", P(strName));
 			int nID = int.Parse(CAccessDB.GetADataString("select POLICYSET_ID from BF_PLICYSET_M where POLICYSET_NAME=?", P(strName)));
-			CAccessDB.NonQuery("insert into BF_DEPARTMENT_M (DEP_UID,POLICYSET_ID,PRIORITY_ID) values (?,?,1)", P(NewDepartment()), P(nID));
+			CAccessDB.NonQuery("insert into BF_PLICY_M (POLICYSET_ID,PRODUCT_ID,FILE_NAME) values (?,1,'a.pol')", P(nID));
 
 			using (FrmSetPolicySet form = new FrmSetPolicySet())
 			{
 				ListBox lstPolicySet = (ListBox)Priv.Get(form, "lstPolicySet");
-				lstPolicySet.SelectedIndex = 0;
-				// 削除: asked, answered yes, refused; OK then writes what is left.
+				lstPolicySet.SelectedIndex = lstPolicySet.FindStringExact(strName);
+				// 削除: asked, answered yes; OK writes it with the set's policy files.
 				List<string> texts = Dialogs.Answer(DialogResult.Yes, () =>
 				{
 					Priv.Call(form, "btnDelete_Click", form, EventArgs.Empty);
 					Priv.Call(form, "btnOK_Click", form, EventArgs.Empty);
 				});
-				Assert.Equal(new[] { "選択したポリシーセットを削除しますか？", "ポリシーセット[使用中]は使用されているため削除できません。" }, texts);
+				Assert.Equal(new[] { "選択したポリシーセットを削除しますか？" }, texts);
 			}
-			Assert.Equal(strName, CAccessDB.GetADataString("select POLICYSET_NAME from BF_PLICYSET_M where POLICYSET_ID=?", P(nID)));
+			Assert.Equal("0", CAccessDB.GetADataString("select count(*) from BF_PLICYSET_M where POLICYSET_ID=?", P(nID)));
+			Assert.Equal("0", CAccessDB.GetADataString("select count(*) from BF_PLICY_M where POLICYSET_ID=?", P(nID)));
 		}
 
 		[Fact]

@@ -123,7 +123,7 @@ namespace BarrierFrame.Tests
 		static CProfile.PRODUCT_INFO SampleAgent()
 		{
 			Assert.True(CProfile.theProfile.LoadAll());
-			return CProfile.theProfile.FindProductInfo(3);
+			return CProfile.theProfile.FindProductInfo(2);
 		}
 
 		static string DefineFile(CProfile.PRODUCT_INFO product, string strName)
@@ -164,7 +164,7 @@ namespace BarrierFrame.Tests
 				WithMainWindow((form, boxes) =>
 				{
 					CAccessDB.NonQuery("insert into BF_PLICYSET_M (POLICYSET_ID, POLICYSET_NAME) values (1, ?)", P("標準"));
-					CAccessDB.NonQuery("insert into BF_PLICY_M (POLICYSET_ID, PRODUCT_ID, FILE_NAME) values (1, 3, ?)", P(string.Join(";", astrFiles)));
+					CAccessDB.NonQuery("insert into BF_PLICY_M (POLICYSET_ID, PRODUCT_ID, FILE_NAME) values (1, 2, ?)", P(string.Join(";", astrFiles)));
 					int nLines = EngineLines(), nBoxes = boxes.Texts.Count;
 					Priv.Call(form, "mnuSendPolicyAll_Click", form, EventArgs.Empty);
 					Assert.Equal(nBoxes, boxes.Texts.Count);
@@ -375,8 +375,8 @@ namespace BarrierFrame.Tests
 			AddOrganisation();
 			foreach (string strTable in new[] { "RN_DAT_ANKEN_EXC_T", "RN_DAT_ANKEN_T", "RN_EXEC_CAREER_T", "RN_WK_SHOW_POPUP" })
 				WorkflowQuery("delete from " + strTable);
-			// Its policies are those of product 2 (メディア装置制御, files *.pod), which the sample settings lack: a
-			// settings folder with BFSettings.ini and that product, installed beside the programs.
+			// Its policies are those of product 2 alone (the shipped SampleAgent): here a settings folder with
+			// BFSettings.ini and another product 2 of files *.pod, installed beside the programs.
 			string strSettings = Path.Combine(Path.GetTempPath(), "bfsettings-" + Guid.NewGuid().ToString("N"));
 			string strProduct = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			string strDefine = Path.Combine(Application.StartupPath, "Products", strProduct, "Define");

@@ -22,7 +22,7 @@ namespace BarrierFrame.Tests
 
 		// 本社 with the policy set 標準 (priority 中); its department 営業部 has no set of its own and holds the class
 		// 一課, the user 山田太郎 and the computer PC01 (policy set 0 = 未構成), which the engine reports as running
-		// SampleAgent, the product of the shipped settings (ID 3).
+		// SampleAgent, the product of the shipped settings (ID 2).
 		internal static void AddOrganisation()
 		{
 			CAccessDB.NonQuery("insert into BF_PLICYSET_M (POLICYSET_ID, POLICYSET_NAME) values (1, ?)", P("標準"));
@@ -38,7 +38,7 @@ namespace BarrierFrame.Tests
 			CAccessDB.NonQuery("insert into BF_COMPUTER_M (COMPUTER_ID,COMPUTER_NAME,DEP_UID,LOGIN_ACCOUNT,IPADRESS,MACADRESS,OS,CLASS_ID,UPDATEDATE," +
 				"COMPUTER_STATUS_ID,CHANGE_FLAG,POLICYSET_ID,PRIORITY_ID) values ('5200000101','PC01',?,'yamada','192.168.1.11','00-11-22-33-44-55'," +
 				"'Windows 10','',?,1,0,0,1)", P(DEPARTMENT), P(new DateTime(2024, 4, 1, 10, 15, 0)));
-			CAccessDB.NonQuery("insert into BF_PRODUCT_STATUS (COMPUTER_ID,PRODUCT_ID,ENGINE_STATUS,POLICY_IN_USE) values ('5200000101',3,?,?)",
+			CAccessDB.NonQuery("insert into BF_PRODUCT_STATUS (COMPUTER_ID,PRODUCT_ID,ENGINE_STATUS,POLICY_IN_USE) values ('5200000101',2,?,?)",
 				P("起動中"), P("標準"));
 		}
 

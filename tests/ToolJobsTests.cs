@@ -36,7 +36,7 @@ namespace BarrierFrame.Tests
 		// The products as the console's start registers them (BarrierFrame and the shipped SampleAgent).
 		static void AddProducts()
 		{
-			CAccessDB.NonQuery("insert into BF_PRODUCT_M (PRODUCT_ID,PRODUCT_NAME) values (1,'BarrierFrame'),(3,'SampleAgent')");
+			CAccessDB.NonQuery("insert into BF_PRODUCT_M (PRODUCT_ID,PRODUCT_NAME) values (1,'BarrierFrame'),(2,'SampleAgent')");
 		}
 
 		// A log row as the engine writes it.
@@ -110,12 +110,12 @@ namespace BarrierFrame.Tests
 			// 45 rows that match, m0 the newest; and one that each condition leaves out.
 			DateTime now = DateTime.Now;
 			for (int i = 0; i < 45; i++)
-				AddLog(now.AddMinutes(-i), "営業部", 3, "ポリシー配信", 1, "m" + i);
+				AddLog(now.AddMinutes(-i), "営業部", 2, "ポリシー配信", 1, "m" + i);
 			AddLog(now, "営業部", 1, "ポリシー配信", 1, "other product");
-			AddLog(now, "営業部", 3, "サブマネージャ", 1, "other function");
-			AddLog(now, "営業部", 3, "ポリシー配信", 3, "other category");
-			AddLog(now, "開発部", 3, "ポリシー配信", 1, "other department");
-			AddLog(now.AddDays(-5), "営業部", 3, "ポリシー配信", 1, "too old");
+			AddLog(now, "営業部", 2, "サブマネージャ", 1, "other function");
+			AddLog(now, "営業部", 2, "ポリシー配信", 3, "other category");
+			AddLog(now, "開発部", 2, "ポリシー配信", 1, "other department");
+			AddLog(now.AddDays(-5), "営業部", 2, "ポリシー配信", 1, "too old");
 			LogDisplaySettings(20);
 
 			string strCsv = TempFile(".csv");
@@ -210,11 +210,11 @@ namespace BarrierFrame.Tests
 			AddProducts();
 			DateTime now = DateTime.Now, today = now.Date;
 			DateTime lastMonth = new DateTime(today.Year, today.Month, 1).AddMonths(-1);
-			AddLog(now, "営業部", 3, "ポリシー配信", 1, "今日");
-			AddLog(today.AddDays(-1), "営業部", 3, "ポリシー配信", 1, "昨日");
-			AddLog(today.AddDays(-2).AddHours(23), "営業部", 3, "ポリシー配信", 1, "一昨日");
-			AddLog(lastMonth, "営業部", 3, "ポリシー配信", 1, "先月の初め");
-			AddLog(lastMonth.AddSeconds(-1), "営業部", 3, "ポリシー配信", 1, "先々月の終わり");
+			AddLog(now, "営業部", 2, "ポリシー配信", 1, "今日");
+			AddLog(today.AddDays(-1), "営業部", 2, "ポリシー配信", 1, "昨日");
+			AddLog(today.AddDays(-2).AddHours(23), "営業部", 2, "ポリシー配信", 1, "一昨日");
+			AddLog(lastMonth, "営業部", 2, "ポリシー配信", 1, "先月の初め");
+			AddLog(lastMonth.AddSeconds(-1), "営業部", 2, "ポリシー配信", 1, "先々月の終わり");
 			LogDisplaySettings(200);
 			List<string> texts;
 
@@ -425,8 +425,8 @@ namespace BarrierFrame.Tests
 				"('5200000901','PC01',?,?,0,0), ('5200000902','PC02',?,'',0,0), ('5200000903','PC03',?,'',0,0)", P(DEPARTMENT), P(CLASS), P(DEPARTMENT), P(COMPANY));
 			CAccessDB.NonQuery("insert into BF_CLIENT_MODULE values ('5200000901',?),('5200000902',?),('5200000903',?)",
 				P(new DateTime(2024, 4, 1, 10, 15, 0)), P(new DateTime(2024, 4, 2, 9, 0, 5)), P(new DateTime(2024, 4, 3, 18, 30, 0)));
-			CAccessDB.NonQuery("insert into BF_MODULE_VERSION values ('5200000901',3,'agent.exe','1.0.0.1'),('5200000901',3,'hook.dll','1.0.0.3')," +
-				"('5200000902',3,'hook.dll','1.0.0.2'),('5200000903',3,'agent.exe','1.0.0.0'),('5200000903',1,'bf.exe','4.0.0')");
+			CAccessDB.NonQuery("insert into BF_MODULE_VERSION values ('5200000901',2,'agent.exe','1.0.0.1'),('5200000901',2,'hook.dll','1.0.0.3')," +
+				"('5200000902',2,'hook.dll','1.0.0.2'),('5200000903',2,'agent.exe','1.0.0.0'),('5200000903',1,'bf.exe','4.0.0')");
 
 			string strCsv = TempFile(".csv");
 			try

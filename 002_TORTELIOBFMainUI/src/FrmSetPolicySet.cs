@@ -501,7 +501,7 @@ namespace TORTELIO.BFMainUI
 
 		#region 削除ボタン
 		/// <summary>
-		/// 選択されたﾎﾟﾘｼｰｾｯﾄを削除する(使用中のものは削除できない)
+		/// 選択されたﾎﾟﾘｼｰｾｯﾄを削除する
 		/// </summary>
 		private void btnDelete_Click(object sender, System.EventArgs e)
 		{
@@ -513,22 +513,7 @@ namespace TORTELIO.BFMainUI
 				return;
 
 			if(psi.strID != null)
-			{
-				try
-				{
-					if(IsPolicySetUsed(psi.strID))
-					{
-						MessageBox.Show(this,String.Format(Common.GetResourceString("MES_FRMSETPOLICYSET_INUSE"),psi.strName),Common.GetResourceString("MES_COMM_MSGTITLE"),MessageBoxButtons.OK,MessageBoxIcon.Warning);
-						return;
-					}
-				}
-				catch(Exception ex)
-				{
-					MessageBox.Show(this,Common.GetResourceString("MES_COMM_DBERR") + ex.Message,Common.GetResourceString("MES_COMM_MSGTITLE"),MessageBoxButtons.OK,MessageBoxIcon.Warning);
-					return;
-				}
 				alDeletedID.Add(psi.strID);
-			}
 
 			int nIndex = lstPolicySet.SelectedIndex;
 			lstPolicySet.Items.Remove(psi);
@@ -541,18 +526,6 @@ namespace TORTELIO.BFMainUI
 			}
 		}
 
-		/// <summary>
-		/// 会社、部署、ｸﾗｽ、ﾕｰｻﾞ、ｺﾝﾋﾟｭｰﾀに設定されているか
-		/// </summary>
-		private bool IsPolicySetUsed(string strID)
-		{
-			string strSQL = "select (select count(*) from BF_DEPARTMENT_M where POLICYSET_ID=?)" +
-				" + (select count(*) from BF_CLASS_M where POLICYSET_ID=?)" +
-				" + (select count(*) from BF_USER_M where POLICYSET_ID=?)" +
-				" + (select count(*) from BF_COMPUTER_M where POLICYSET_ID=?) as UseCount";
-			DataSet ds = CAccessDB.Fill(strSQL,NewIDParam(strID),NewIDParam(strID),NewIDParam(strID),NewIDParam(strID));
-			return Int64.Parse(ds.Tables[0].Rows[0]["UseCount"].ToString()) > 0;
-		}
 		#endregion
 
 		#region OKボタン
