@@ -118,7 +118,11 @@ namespace TORTELIO.BFMainUI.Comm
 
 		
 
-		public static DataSet Fill(string QueryStr) 
+		/// <summary>
+		/// Fill, GetADataString and NonQuery bind the values in parameters to the statement's
+		/// "?" marks, in order.
+		/// </summary>
+		public static DataSet Fill(string QueryStr, params OdbcParameter[] parameters) 
 		{
 			try
 			{
@@ -134,6 +138,7 @@ namespace TORTELIO.BFMainUI.Comm
 				{	
 					cmd.Transaction = myTransaction;
 				}
+				cmd.Parameters.AddRange(parameters);
 
 				OdbcDataAdapter MyDataAdapter = new OdbcDataAdapter(cmd);
 				
@@ -148,7 +153,7 @@ namespace TORTELIO.BFMainUI.Comm
 			}
 		}
 
-		public static string GetADataString(string strSql)
+		public static string GetADataString(string strSql, params OdbcParameter[] parameters)
 		{
 			try
 			{
@@ -160,6 +165,7 @@ namespace TORTELIO.BFMainUI.Comm
 				{	
 					odbcCmd.Transaction = myTransaction;
 				}
+				odbcCmd.Parameters.AddRange(parameters);
 
 				object objValue = odbcCmd.ExecuteScalar();
 				
@@ -177,7 +183,7 @@ namespace TORTELIO.BFMainUI.Comm
 			}
 		}
 
-		public static int NonQuery(string sqlStr)
+		public static int NonQuery(string sqlStr, params OdbcParameter[] parameters)
 		{
 			try
 			{
@@ -189,6 +195,7 @@ namespace TORTELIO.BFMainUI.Comm
 				{	
 					cmd.Transaction = myTransaction;
 				}
+				cmd.Parameters.AddRange(parameters);
 
 				return cmd.ExecuteNonQuery();
 			}
@@ -197,70 +204,6 @@ namespace TORTELIO.BFMainUI.Comm
 				ReConnectDS();
 				throw exc;
 			}
-		}
-		/// <summary>
-		/// Fill, GetADataString and NonQuery with values bound to the statement's "?" marks, in
-		/// order, so that no value is pasted into the SQL text.
-		/// </summary>
-		public static DataSet Fill(string QueryStr, params OdbcParameter[] parameters)
-		{
-			try
-			{
-				DataSet dsData = new DataSet();
-				OdbcDataAdapter MyDataAdapter = new OdbcDataAdapter(CreateCommand(QueryStr, parameters));
-				MyDataAdapter.Fill(dsData);
-				return dsData;
-			}
-			catch(Exception exc)
-			{
-				ReConnectDS();
-				throw exc;
-			}
-		}
-
-		public static string GetADataString(string strSql, params OdbcParameter[] parameters)
-		{
-			try
-			{
-				object objValue = CreateCommand(strSql, parameters).ExecuteScalar();
-				if(objValue != null)
-					return objValue.ToString();
-				else 
-					return "";
-			}
-			catch(Exception exc)
-			{
-				ReConnectDS();
-				throw exc;
-			}
-		}
-
-		public static int NonQuery(string sqlStr, params OdbcParameter[] parameters)
-		{
-			try
-			{
-				return CreateCommand(sqlStr, parameters).ExecuteNonQuery();
-			}
-			catch(Exception exc)
-			{
-				ReConnectDS();
-				throw exc;
-			}
-		}
-
-		private static OdbcCommand CreateCommand(string strSql, OdbcParameter[] parameters)
-		{
-			OdbcCommand cmd = new OdbcCommand(strSql, connection);
-			cmd.CommandTimeout = COMMAND_TIMEOUT;
-			if(myTransaction != null)
-			{	
-				cmd.Transaction = myTransaction;
-			}
-			foreach(OdbcParameter param in parameters)
-			{
-				cmd.Parameters.Add(param);
-			}
-			return cmd;
 		}
 		/// <summary>
 		/// Each script listed in sql.ini must return the scalar "1"; the first script returning
