@@ -6,7 +6,7 @@
  *   GetHash                  ハッシュ値取得: the MD5 of a file as 32 hexadecimal characters, which fill the caller's
  *                            32-byte buffer (CAccessFile.GetHash turns them into the text of the policy's .Hash file)
  * The paths come as the console builds them: "\" is taken as "/", and a component that is not there as written is
- * looked for without case, as on Windows.
+ * looked for without case, as on Windows (win_path of stubs/win32/win_path.h, which the Windows API stand-in uses too).
  */
 #include <dirent.h>
 #include <stdio.h>
@@ -14,39 +14,9 @@
 #include <strings.h>
 #include <sys/stat.h>
 #include <libgcab.h>
+#include "win_path.h"
 
 #define EXPORT __attribute__((visibility("default")))
-
-static void win_path(const char *in, char *out, size_t size)
-{
-	char raw[4096], *save = NULL, *part;
-	size_t n;
-	snprintf(raw, sizeof raw, "%s", in);
-	for (char *p = raw; *p; p++)
-		if (*p == '\\')
-			*p = '/';
-	out[0] = 0;
-	if (raw[0] == '/')
-		snprintf(out, size, "/");
-	for (part = strtok_r(raw, "/", &save); part; part = strtok_r(NULL, "/", &save)) {
-		char next[4096];
-		struct stat st;
-		n = strlen(out);
-		snprintf(next, sizeof next, "%s%s%s", out, (n && out[n - 1] != '/') ? "/" : "", part);
-		if (stat(next, &st) != 0 && strcmp(part, ".") && strcmp(part, "..")) {
-			DIR *d = opendir(out[0] ? out : ".");
-			struct dirent *e;
-			while (d && (e = readdir(d)))
-				if (strcasecmp(e->d_name, part) == 0) {
-					snprintf(next, sizeof next, "%s%s%s", out, (n && out[n - 1] != '/') ? "/" : "", e->d_name);
-					break;
-				}
-			if (d)
-				closedir(d);
-		}
-		snprintf(out, size, "%s", next);
-	}
-}
 
 /* ディレクトリ圧縮: TRUE when the cabinet file is written. */
 EXPORT int CompressDirectoryToCABA(const char *sourcePath, const char *destPath)

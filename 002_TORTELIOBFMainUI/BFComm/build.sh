@@ -4,5 +4,5 @@
 set -euo pipefail
 OUT="$(cd "${1:?bin folder}" && pwd)"
 cd "$(dirname "$0")"
-gcc -shared -fPIC -O2 -Wall -fvisibility=hidden $(pkg-config --cflags libgcab-1.0) -o "$OUT/libBFComm.so" BFComm.c \
+gcc -shared -fPIC -O2 -Wall -fvisibility=hidden -I../../stubs/win32 $(pkg-config --cflags libgcab-1.0) -o "$OUT/libBFComm.so" BFComm.c \
 	$(pkg-config --libs libgcab-1.0)
