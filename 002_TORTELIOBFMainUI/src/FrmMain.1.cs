@@ -509,14 +509,6 @@ namespace TORTELIO.BFMainUI
 		}
 
 		/// <summary>
-		/// グループのパス(ツリーの表示と同じ形 \会社\部署\クラス)
-		/// </summary>
-		private string GetGroupPath(string strDepUID, string strClassUID)
-		{
-			return tvwGroup.GetPath(GetGroupNode(strDepUID, strClassUID));
-		}
-
-		/// <summary>
 		/// ユーザ/コンピュータが属するグループのノード
 		/// </summary>
 		private TreeNode GetGroupNode(string strDepUID, string strClassUID)
