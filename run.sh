@@ -23,7 +23,7 @@ export BF_SMTP_PORT="${BF_SMTP_PORT:-2525}"
 export BF_ENGINE_PORT="${BF_ENGINE_PORT:-53025}"
 
 PACKAGES=(mono-complete xvfb imagemagick xdotool unixodbc odbc-postgresql postgresql-15 python3 python3-aiosmtpd
-	gcc libc6-dev libmono-2.0-dev libx11-dev gcab libgcab-dev fp-utils xchm openbox)
+	gcc libc6-dev libmono-2.0-dev libx11-dev gcab libgcab-dev openbox)
 
 setup() {
 	apt-get update
