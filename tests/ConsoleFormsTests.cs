@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using TORTELIO.BFMainUI;
 using TORTELIO.BFMainUI.Comm;
 using Xunit;
+using static BarrierFrame.Tests.TestDatabase;
 
 namespace BarrierFrame.Tests
 {
@@ -14,11 +15,6 @@ namespace BarrierFrame.Tests
 	// stand-in's database with the product's objects (TestDatabase.Created).
 	public class ConsoleFormsTests
 	{
-		static OdbcParameter P(object value)
-		{
-			return new OdbcParameter { Value = value };
-		}
-
 		// A company row of the tree, as FrmSetGroup writes one.
 		static string NewDepartment()
 		{

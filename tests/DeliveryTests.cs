@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using TORTELIO.BFMainUI;
 using TORTELIO.BFMainUI.Comm;
 using Xunit;
+using static BarrierFrame.Tests.TestDatabase;
 
 namespace BarrierFrame.Tests
 {
@@ -25,11 +26,6 @@ namespace BarrierFrame.Tests
 		const string PC02 = "5200000102";
 		const string SUBMANAGER = "5200000900";
 
-		static OdbcParameter P(object value)
-		{
-			return new OdbcParameter { Value = value };
-		}
-
 		// 本社 > 営業部 with the computers PC01 and PC02, and one sub-manager (MAIN_FLAG 0).
 		static void AddOrganisation()
 		{
@@ -44,30 +40,18 @@ namespace BarrierFrame.Tests
 			CAccessDB.NonQuery("insert into BF_SUBMANAGER_M (COMPUTER_ID,MAIN_FLAG) values (?,0)", P(SUBMANAGER));
 		}
 
-		// The main window opened as the console opens it, with 営業部 selected in the tree; its message boxes are
-		// answered (at the start: the toolbar's icons are missing) and kept.
+		// The main window on that organisation (FrmMainTests.WithMainWindow) with 営業部 selected in the tree; its
+		// message boxes are answered and kept.
 		static void WithMainWindow(Action<FrmMain, MessageBoxes> test)
 		{
-			AddOrganisation();
-			using (MessageBoxes boxes = new MessageBoxes(text => DialogResult.OK))
+			FrmMainTests.WithMainWindow(AddOrganisation, (form, tree) =>
 			{
-				FrmMain form = new FrmMain();
-				try
+				using (MessageBoxes boxes = new MessageBoxes(text => DialogResult.OK))
 				{
-					form.Show();
-					Application.DoEvents();
-					CGroupTree tree = (CGroupTree)Priv.Get(form, "tvwGroup");
-					form.ActiveControl = tree;
 					tree.SelectedNode = tree.FindNode(DEPARTMENT, CGroupTree.NODE_TYPE.DEPARTMENT, null);
 					test(form, boxes);
 				}
-				finally
-				{
-					form.Dispose();
-				}
-			}
-			// The start registered this machine as the main manager; the next tests get the objects as created.
-			TestDatabase.Created();
+			});
 		}
 
 		static string EngineLog

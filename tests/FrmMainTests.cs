@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using TORTELIO.BFMainUI;
 using TORTELIO.BFMainUI.Comm;
 using Xunit;
+using static BarrierFrame.Tests.TestDatabase;
 
 namespace BarrierFrame.Tests
 {
@@ -15,16 +16,12 @@ namespace BarrierFrame.Tests
 		internal const string COMPANY = "0100000001";
 		internal const string DEPARTMENT = "0200000001";
 
-		static OdbcParameter P(object value)
-		{
-			return new OdbcParameter { Value = value };
-		}
-
-		// 本社 with the policy set 標準 (priority 中); its department 営業部 has no set of its own and holds the class
-		// 一課, the user 山田太郎 and the computer PC01 (policy set 0 = 未構成), which the engine reports as running
-		// SampleAgent, the product of the shipped settings (ID 2).
+		// On the product's objects as created: 本社 with the policy set 標準 (priority 中); its department 営業部 has no set
+		// of its own and holds the class 一課, the user 山田太郎 and the computer PC01 (policy set 0 = 未構成), which the
+		// engine reports as running SampleAgent, the product of the shipped settings (ID 2).
 		internal static void AddOrganisation()
 		{
+			TestDatabase.Created();
 			CAccessDB.NonQuery("insert into BF_PLICYSET_M (POLICYSET_ID, POLICYSET_NAME) values (1, ?)", P("標準"));
 			CAccessDB.NonQuery("insert into US_DEPARTMENT_M (DEP_UID,P_DEP_UID,DEP_CODE,DEP_NAME,DEP_CLASS_CODE,CO_UID,CO_CODE,CO_NAME,SHOW_ORDER) " +
 				"values (?,'0','100000001',?,99,?,'100000001',?,1)", P(COMPANY), P("本社"), P(COMPANY), P("本社"));
@@ -42,27 +39,28 @@ namespace BarrierFrame.Tests
 				P("起動中"), P("標準"));
 		}
 
-		// Opens the main window on that organisation; the message boxes of the start (the toolbar's icons are missing:
-		// BFResource.dll is not shipped) are answered.
-		static void WithMainWindow(Action<FrmMain, CGroupTree> test)
+		// Opens the main window as the console opens it on the organisation that addOrganisation lays out; the message
+		// boxes of the start (the toolbar's icons are missing: BFResource.dll is not shipped) are answered.
+		internal static void WithMainWindow(Action addOrganisation, Action<FrmMain, CGroupTree> test)
 		{
-			TestDatabase.Created();
-			AddOrganisation();
-			using (new MessageBoxes(text => DialogResult.OK))
+			addOrganisation();
+			FrmMain form = null;
+			try
 			{
-				FrmMain form = new FrmMain();
-				try
+				Dialogs.Answer(DialogResult.OK, () =>
 				{
+					form = new FrmMain();
 					form.Show();
 					Application.DoEvents();
-					CGroupTree tree = (CGroupTree)Priv.Get(form, "tvwGroup");
-					form.ActiveControl = tree;
-					test(form, tree);
-				}
-				finally
-				{
+				});
+				CGroupTree tree = (CGroupTree)Priv.Get(form, "tvwGroup");
+				form.ActiveControl = tree;
+				test(form, tree);
+			}
+			finally
+			{
+				if (form != null)
 					form.Dispose();
-				}
 			}
 			// The start registered this machine as the main manager; the next tests get the objects as created.
 			TestDatabase.Created();
@@ -79,7 +77,7 @@ namespace BarrierFrame.Tests
 		[Fact]
 		public void DepartmentListsItsClassUserAndComputerWithTheCompanysPolicySet()
 		{
-			WithMainWindow((form, tree) =>
+			WithMainWindow(AddOrganisation, (form, tree) =>
 			{
 				tree.SelectedNode = tree.FindNode(DEPARTMENT, CGroupTree.NODE_TYPE.DEPARTMENT, null);
 
@@ -101,7 +99,7 @@ namespace BarrierFrame.Tests
 		[Fact]
 		public void RootOffersOnlyANewCompanyAndADepartmentItsContents()
 		{
-			WithMainWindow((form, tree) =>
+			WithMainWindow(AddOrganisation, (form, tree) =>
 			{
 				TreeNode department = tree.FindNode(DEPARTMENT, CGroupTree.NODE_TYPE.DEPARTMENT, null);
 				Func<string, bool> enabled = name => ((MenuItem)Priv.Get(form, name)).Enabled;

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Odbc;
-using System.IO;
-using System.Reflection;
 using System.Text;
-using Microsoft.Win32;
 using TORTELIO.BFMainUI.Comm;
 
 namespace BarrierFrame.Tests
@@ -15,28 +12,12 @@ namespace BarrierFrame.Tests
 	static class OrgDb
 	{
 		const string CONNECT = "DSN=BarrierFrame;uid=bf;pwd=bf";
-		static bool created;
 
 		public static void Reset()
 		{
-			RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\TORTELIO\BarrierFrame\");
-			key.SetValue("DSNName", "BarrierFrame");
-			key.SetValue("DBUserID", "bf");
-			key.SetValue("DBPWD", "bf");
-			key.Close();
-
-			if (!created)
-			{
-				// The console's own check and creation of the database objects, from SQLComm\ beside the programs
-				// (the console's StartupPath; here the test runner's folder is).
-				typeof(CAccessDB).GetField("strSqlPath", BindingFlags.NonPublic | BindingFlags.Static)
-					.SetValue(null, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SQLComm") + Path.DirectorySeparatorChar);
-				CAccessDB.ConnectDS("BarrierFrame", "bf", "bf");
-				if (!CAccessDB.isTableOK())
-					CAccessDB.CreateDBObjects();
-				CAccessDB.Close();
-				created = true;
-			}
+			// The settings and the product's objects as the database settings program and the console create them.
+			TestDatabase.Created();
+			CAccessDB.Close();
 
 			using (OdbcConnection db = new OdbcConnection(CONNECT))
 			{

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using TORTELIO.BFMainUI;
 using TORTELIO.BFMainUI.Comm;
 using Xunit;
+using static BarrierFrame.Tests.TestDatabase;
 
 namespace BarrierFrame.Tests
 {
@@ -24,11 +25,6 @@ namespace BarrierFrame.Tests
 		const string CLASS = "5100000001";
 		const string YAMADA = "0300000001";
 		const string SATO = "0300000101";
-
-		static OdbcParameter P(object value)
-		{
-			return new OdbcParameter { Value = value };
-		}
 
 		static void AddBranch()
 		{
@@ -50,32 +46,14 @@ namespace BarrierFrame.Tests
 				"CHANGE_FLAG,POLICYSET_ID,PRIORITY_ID) values ('5200000102','PC02',?,'sato','',?,0,0,1,1)", P(BRANCH), P(new DateTime(2024, 5, 1, 9, 0, 0)));
 		}
 
-		// Opens the main window on that organisation as the console opens; the boxes of the start (the toolbar's icons:
-		// BFResource.dll is not shipped) are answered.
+		// The main window on that organisation (FrmMainTests.WithMainWindow), with its list.
 		static void WithConsole(Action<FrmMain, CGroupTree, ListView> test)
 		{
-			TestDatabase.Created();
-			FrmMainTests.AddOrganisation();
-			AddBranch();
-			FrmMain form = null;
-			try
+			FrmMainTests.WithMainWindow(() =>
 			{
-				Dialogs.Answer(DialogResult.OK, () =>
-				{
-					form = new FrmMain();
-					form.Show();
-					Application.DoEvents();
-				});
-				CGroupTree tree = (CGroupTree)Priv.Get(form, "tvwGroup");
-				form.ActiveControl = tree;
-				test(form, tree, (ListView)Priv.Get(form, "lsvGroupInfo"));
-			}
-			finally
-			{
-				if (form != null)
-					form.Dispose();
-			}
-			TestDatabase.Created();
+				FrmMainTests.AddOrganisation();
+				AddBranch();
+			}, (form, tree) => test(form, tree, (ListView)Priv.Get(form, "lsvGroupInfo")));
 		}
 
 		// Runs a handler of the main window, answering its boxes with answer. The dialog it opens, if any, is filled by

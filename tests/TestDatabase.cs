@@ -1,3 +1,4 @@
+using System.Data.Odbc;
 using TORTELIO.BFMainUI.Comm;
 
 namespace BarrierFrame.Tests
@@ -33,6 +34,12 @@ namespace BarrierFrame.Tests
 		{
 			Fresh();
 			CAccessDB.CreateDBObjects();
+		}
+
+		// A value for a statement's "?" mark.
+		public static OdbcParameter P(object value)
+		{
+			return new OdbcParameter { Value = value };
 		}
 	}
 }

@@ -12,6 +12,7 @@ using TORTELIO.BFMainUI;
 using TORTELIO.BFMainUI.Comm;
 using TORTELIO.BFMainUI.Comm.GridStyle;
 using Xunit;
+using static BarrierFrame.Tests.TestDatabase;
 
 namespace BarrierFrame.Tests
 {
@@ -22,11 +23,6 @@ namespace BarrierFrame.Tests
 	{
 		const string KEY_LOG = @"SOFTWARE\TORTELIO\BarrierFrame\UI\Log";
 		const string KEY_INSTALL = @"SOFTWARE\TORTELIO\BarrierFrame\MainManager";
-
-		static OdbcParameter P(object value)
-		{
-			return new OdbcParameter { Value = value };
-		}
 
 		static T Field<T>(object form, string name)
 		{
