@@ -92,6 +92,10 @@ namespace BarrierFrame.Tests
 				if (f is FrmLogDisplay && nResults < 0)
 				{
 					nResults = (int)Priv.Get(f, "nSchRsltNum");
+					// A click into the results: the grid shows as many rows as the page holds.
+					Grid grid = Field<Grid>(f, "grdLog");
+					grid.Focus();
+					Assert.Equal(Field<DataTable>(f, "dtToGrid").Rows.Count, grid.VisibleRowCount);
 					f.Close();
 				}
 			});
@@ -394,11 +398,20 @@ namespace BarrierFrame.Tests
 			TestDatabase.Created();
 			DateTime now = DateTime.Now;
 			AddLog(now.AddHours(-1), "", 1, FrmSubStateLog.FUNCTION_SUBMANAGER, 2, "接続が切れました");
-			AddLog(now, "", 1, FrmSubStateLog.FUNCTION_SUBMANAGER, 3, "接続しました");
 			AddLog(now, "", 1, "ポリシー配信", 3, "配信しました");
 
 			using (FrmSubStateLog form = new FrmSubStateLog())
 			{
+				// Opened on one entry, clicked into, and 更新 after a second one.
+				form.Show();
+				DataGrid grid = Field<DataGrid>(form, "grdLog");
+				grid.Focus();
+				Assert.Equal(1, grid.VisibleRowCount);
+				AddLog(now, "", 1, FrmSubStateLog.FUNCTION_SUBMANAGER, 3, "接続しました");
+				Priv.Call(form, "btnUpdate_Click", form, EventArgs.Empty);
+				grid.Focus();
+				Assert.Equal(2, grid.VisibleRowCount);
+
 				DataTable dt = Field<DataTable>(form, "dataTable");
 				Assert.Equal(2, dt.Rows.Count);
 				Assert.Equal(new object[] { now.ToString("yyyy/MM/dd HH:mm:ss"), "PC01", "情報", "1001", "接続しました" }, dt.Rows[0].ItemArray);

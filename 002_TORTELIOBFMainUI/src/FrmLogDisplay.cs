@@ -331,6 +331,8 @@ namespace TORTELIO.BFMainUI
 		{
 			DataSet dsTmp;
 
+			// Mono の DataGrid は空の一覧に最初の行が入ると行を表示せず現在行も動かなくなるため、読み込んでからつなぐ
+			grdLog.DataSource = null;
 			dtToGrid.Clear();
 			try
 			{
@@ -358,6 +360,7 @@ namespace TORTELIO.BFMainUI
 
 				dtToGrid.Rows.Add( newRow ) ;
 			}
+			grdLog.DataSource = dtToGrid;
 		}
 
 		private void btnPageFrist_Click(object sender, System.EventArgs e)

@@ -78,7 +78,6 @@ namespace TORTELIO.BFMainUI
 				NewColumn("メッセージID", 3, 80),
 				NewColumn("メッセージ", 4, 360)});
 			grdLog.TableStyles.Add(tableStyle);
-			grdLog.DataSource = dataTable;
 
 			ShowStateLog();
 		}
@@ -190,6 +189,8 @@ namespace TORTELIO.BFMainUI
 		private void ShowStateLog()
 		{
 			System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
+			// Mono の DataGrid は空の一覧に最初の行が入ると行を表示せず現在行も動かなくなるため、読み込んでからつなぐ
+			grdLog.DataSource = null;
 			dataTable.Rows.Clear();
 			try
 			{
@@ -217,6 +218,7 @@ namespace TORTELIO.BFMainUI
 			{
 				MessageBox.Show(this, Common.GetResourceString("MES_COMM_DBERR") + ex.Message, Common.GetResourceString("MES_COMM_MSGTITLE"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
+			grdLog.DataSource = dataTable;
 			System.Windows.Forms.Cursor.Current = Cursors.Default;
 		}
 		#endregion
