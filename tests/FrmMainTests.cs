@@ -39,20 +39,20 @@ namespace BarrierFrame.Tests
 				P("起動中"), P("標準"));
 		}
 
-		// Opens the main window as the console opens it on the organisation that addOrganisation lays out; the message
-		// boxes of the start (the toolbar's icons are missing: BFResource.dll is not shipped) are answered.
+		// Opens the main window as the console opens it on the organisation that addOrganisation lays out, with no
+		// message at its start.
 		internal static void WithMainWindow(Action addOrganisation, Action<FrmMain, CGroupTree> test)
 		{
 			addOrganisation();
 			FrmMain form = null;
 			try
 			{
-				Dialogs.Answer(DialogResult.OK, () =>
+				Assert.Empty(Dialogs.Answer(DialogResult.OK, () =>
 				{
 					form = new FrmMain();
 					form.Show();
 					Application.DoEvents();
-				});
+				}));
 				CGroupTree tree = (CGroupTree)Priv.Get(form, "tvwGroup");
 				form.ActiveControl = tree;
 				test(form, tree);

@@ -13,6 +13,7 @@
  * BFENGINECLASS) is the engine stand-in, stubs/engine, asked through 127.0.0.1:$BF_ENGINE_PORT.
  */
 #include <ctype.h>
+#include <dlfcn.h>
 #include <dirent.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -28,6 +29,7 @@
 #include <X11/Xlib.h>
 #include <X11/XKBlib.h>
 #include <X11/keysym.h>
+#include <mono/metadata/assembly.h>
 #include <mono/metadata/image.h>
 #include <mono/metadata/class.h>
 #include <mono/metadata/object.h>
@@ -265,20 +267,39 @@ done:
 	return 1;
 }
 
-/* No Windows module (a PE image) can be loaded here, and the icon library the console asks for (BFResource.dll)
- * is not shipped: the answer is Windows' answer for a DLL that is not there, NULL, and the callers take their
- * own paths without icons. */
+/* No Windows module (a PE image) loads here. A module file that is there, found as Windows finds a bare name (in
+ * the program's folder), answers a handle; its icons are blank (the icon library BFResource.dll ships as a blank
+ * placeholder). A module that is not there answers NULL, as on Windows. */
 EXPORT void *LoadLibrary(const char *name)
 {
-	(void)name;
-	return NULL;
+	char path[8192], dir[4096];
+	MonoAssembly *main = mono_assembly_get_main();
+	struct stat st;
+	if (!name)
+		return NULL;
+	if (strchr(name, '\\') || strchr(name, '/') || !main)
+		snprintf(path, sizeof path, "%s", name);
+	else {
+		snprintf(dir, sizeof dir, "%s", mono_image_get_filename(mono_assembly_get_image(main)));
+		*strrchr(dir, '/') = 0;
+		snprintf(path, sizeof path, "%s/%s", dir, name);
+	}
+	win_path(path, dir, sizeof dir);
+	return stat(dir, &st) == 0 && S_ISREG(st.st_mode) ? strdup(dir) : NULL;
 }
 
+/* A blank (transparent) 32x32 icon for any id of a loaded module. Under Mono an icon handle is a GDI+ image, which
+ * Icon.FromHandle copies: one is made by libgdiplus, already loaded by System.Drawing. */
 EXPORT void *LoadIcon(void *instance, void *name)
 {
-	(void)instance;
+	static void *icon;
+	int (*create)(int, int, int, int, void *, void **);
 	(void)name;
-	return NULL;
+	if (!instance)
+		return NULL;
+	if (!icon && (create = dlsym(dlopen("libgdiplus.so.0", RTLD_LAZY), "GdipCreateBitmapFromScan0")))
+		create(32, 32, 0, 0x26200A /* PixelFormat32bppARGB */, NULL, &icon);
+	return icon;
 }
 
 /* ======================================================================================== the program's windows */
