@@ -272,7 +272,7 @@ done:
  * placeholder). A module that is not there answers NULL, as on Windows. */
 EXPORT void *LoadLibrary(const char *name)
 {
-	char path[8192], dir[4096];
+	char path[8192], dir[4096], found[4096];
 	MonoAssembly *main = mono_assembly_get_main();
 	struct stat st;
 	if (!name)
@@ -284,8 +284,8 @@ EXPORT void *LoadLibrary(const char *name)
 		*strrchr(dir, '/') = 0;
 		snprintf(path, sizeof path, "%s/%s", dir, name);
 	}
-	win_path(path, dir, sizeof dir);
-	return stat(dir, &st) == 0 && S_ISREG(st.st_mode) ? strdup(dir) : NULL;
+	win_path(path, found, sizeof found);
+	return stat(found, &st) == 0 && S_ISREG(st.st_mode) ? strdup(found) : NULL;
 }
 
 /* A blank (transparent) 32x32 icon for any id of a loaded module. Under Mono an icon handle is a GDI+ image, which
