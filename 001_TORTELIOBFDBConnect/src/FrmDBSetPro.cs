@@ -33,6 +33,8 @@ namespace TORTELIO.BFDBConnect
         
 		#region "デリゲート"
 		public delegate void dlgCon(int nValue);
+		private delegate void dlgErr(string strMsg);
+		private delegate DialogResult dlgAsk();
 		#endregion
 
 		#region "プロシシャー"
@@ -177,6 +179,11 @@ namespace TORTELIO.BFDBConnect
 		/// </summary>
 		private void pdbChange(int nValue) 
 		{
+			if (InvokeRequired)
+			{
+				BeginInvoke(new dlgCon(pdbChange), new object[] { nValue });
+				return;
+			}
 			try
 			{
 				switch(nValue)
@@ -276,8 +283,7 @@ namespace TORTELIO.BFDBConnect
 						mreStoped.Set();
 						return;
 					}
-					if (MessageBox.Show(this, Common.GetResourceString("IDS_FRMDBSETPRO_TABLE"),
-						Common.GetResourceString("MES_COMM_TITLE"), MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.OK)
+					if ((DialogResult)Invoke(new dlgAsk(AskTable)) == DialogResult.OK)
 					{
 						if (mreStop.WaitOne(0, true))
 						{
@@ -296,11 +302,11 @@ namespace TORTELIO.BFDBConnect
 						pdbChange(100);
 						// The button now reads OK, but it still runs Cancel and then Close. The
 						// worker has finished by this point.
-						btnCancel.Text = "OK";
+						BeginInvoke(new MethodInvoker(SetOkText));
 					}
 					else
 					{
-						Close();
+						BeginInvoke(new MethodInvoker(Close));
 					}
 				}
 				else
@@ -310,15 +316,12 @@ namespace TORTELIO.BFDBConnect
 					mreStop.WaitOne(1000, true);
 
 					pdbChange(100);
-					btnCancel.Text = "OK";
+					BeginInvoke(new MethodInvoker(SetOkText));
 				}
 			}
 			catch(System.Exception err)
 			{
-				pbxMid.Visible = false;
-				picConnectOver.Visible = true;
-				ShowErrMsg(Common.GetResourceString("IDS_COMMON_ASK") + err.Message);
-				Close();
+				ShowErrAndClose(Common.GetResourceString("IDS_COMMON_ASK") + err.Message);
 			}
 		}
 
@@ -326,6 +329,30 @@ namespace TORTELIO.BFDBConnect
 		{
 			MessageBox.Show(this, strMsg, Common.GetResourceString("MES_COMM_TITLE"),
 				MessageBoxButtons.OK, MessageBoxIcon.Warning);
+		}
+
+		private void SetOkText()
+		{
+			btnCancel.Text = "OK";
+		}
+
+		private DialogResult AskTable()
+		{
+			return MessageBox.Show(this, Common.GetResourceString("IDS_FRMDBSETPRO_TABLE"),
+				Common.GetResourceString("MES_COMM_TITLE"), MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
+		}
+
+		private void ShowErrAndClose(string strMsg)
+		{
+			if (InvokeRequired)
+			{
+				BeginInvoke(new dlgErr(ShowErrAndClose), new object[] { strMsg });
+				return;
+			}
+			pbxMid.Visible = false;
+			picConnectOver.Visible = true;
+			ShowErrMsg(strMsg);
+			Close();
 		}
 		#endregion
 
