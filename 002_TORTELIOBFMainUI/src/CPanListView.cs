@@ -18,9 +18,9 @@ namespace TORTELIO.BFMainUI.Comm
 		
 
 		// 項目取得用バッファ
-		private IntPtr pText        = Marshal.AllocCoTaskMem(256);
+		private IntPtr pText        = Marshal.AllocCoTaskMem(256 * 2);
 		/// <summary>
-		/// These native buffers are reused for every notification. The text buffer is 256 bytes.
+		/// These native buffers are reused for every notification. The text buffer holds 256 wide characters.
 		/// </summary>
 		private IntPtr pItem        = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(LVITEM)));
 
