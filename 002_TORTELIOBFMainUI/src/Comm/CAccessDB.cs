@@ -335,8 +335,14 @@ namespace TORTELIO.BFMainUI.Comm
 			} 
 			catch (Exception exc) 
 			{ 
-				// A missing script or other non-ODBC error rethrows without rolling back, leaving
-				// the transaction open.
+				// A missing script or other non-ODBC error rolls back any open transaction before
+				// rethrowing.
+				try
+				{
+					Rollback();
+				}
+				catch{}
+
 				throw exc;
 			} 
 		}
