@@ -1200,9 +1200,6 @@ namespace TORTELIO.BFMainUI
 				ShowErrorMsg(exp.Message);
 				return;
 			}
-			// Reload(null) adds a new search result node, so the old one goes first.
-			if(tvwGroup.nodeSearchResult != null)
-				tvwGroup.nodeSearchResult.Remove();
 			lsvGroupInfo.Items.Clear();
 			Init();
 		}

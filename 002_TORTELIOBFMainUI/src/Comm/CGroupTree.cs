@@ -149,6 +149,7 @@ namespace TORTELIO.BFMainUI.Comm
 				nodeRoot.Expand();
 			
 				//検索結果ノード追加
+				if ( nodeSearchResult != null ) nodeSearchResult.Remove();
 				nodeSearchResult = null;
 				// The parent passed here is null, so the search result node is added at the top
 				// level beside the root, with the fixed UID "88".
