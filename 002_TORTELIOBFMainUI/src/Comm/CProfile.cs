@@ -418,9 +418,9 @@ namespace TORTELIO.BFMainUI.Comm
                 // do not linger under keys with higher numbers.
                 EraseSection("PRODUCT_ADDIN", strPathName);
                 SetAddins(alAddins, strPathName);
-                // The erased section is LOG_FUNCS, but the entries are written to LOG_TYPES;
-                // SetLogTypes erases LOG_TYPES itself only when the list is not empty.
-                EraseSection("LOG_FUNCS", strPathName);
+                // LOG_TYPES is erased here as well, because SetLogTypes erases it only when the
+                // list is not empty.
+                EraseSection("LOG_TYPES", strPathName);
                 SetLogTypes(strPathName);
 
                 return true;
