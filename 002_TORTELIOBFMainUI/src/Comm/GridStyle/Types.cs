@@ -66,7 +66,7 @@ namespace TORTELIO.BFMainUI.Comm.GridStyle
 		/// <returns></returns>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return ( this[ 0 ] << 24 ) | ( this[ 1 ] << 16 ) | ( this[ 2 ] << 8 ) | this[ 3 ];
 		}
 		/// <summary>
 		/// '==' operator
@@ -76,6 +76,8 @@ namespace TORTELIO.BFMainUI.Comm.GridStyle
 		/// <returns></returns>
 		static public bool operator == ( IP ip1, IP ip2 )
 		{
+			if ( ReferenceEquals( ip1, ip2 ) ) return true;
+			if ( ReferenceEquals( ip1, null ) || ReferenceEquals( ip2, null ) ) return false;
 			bool b = true;
 			for ( int i = 0; i < 4; i ++ ) if ( ip1[ i ] != ip2[ i ] ) {
 				b = false;
@@ -91,6 +93,8 @@ namespace TORTELIO.BFMainUI.Comm.GridStyle
 		/// <returns></returns>
 		static public bool operator != ( IP ip1, IP ip2 )
 		{
+			if ( ReferenceEquals( ip1, ip2 ) ) return false;
+			if ( ReferenceEquals( ip1, null ) || ReferenceEquals( ip2, null ) ) return true;
 			bool b = true;
 			for ( int i = 0; i < 4; i ++ ) if ( ip1[ i ] != ip2[ i ] ) {
 				b = false;
