@@ -851,7 +851,7 @@ namespace TORTELIO.BFMainUI
         /// The send steps run in a fixed order: temp folder, copy, settings XML, cab, delete temp
         /// folder, database rows, then the engine signal. Each step relies on the one before it.
         /// The engine is signalled only after InsertDB has committed. A false result from any step
-        /// makes btnSend_Click call DeleteFailDirectory.
+        /// up to the commit makes btnSend_Click call DeleteFailDirectory.
         /// </summary>
         private bool IsValidate(string strMaxID)
         {     
@@ -883,8 +883,8 @@ namespace TORTELIO.BFMainUI
                 return false;
 
 			//信號送出
-            if (!bInfoMainService())
-                return false;
+            // The rows are already committed, so a failed signal is reported but the cab is kept.
+            bInfoMainService();
             
 			return true;
         }
@@ -1211,7 +1211,7 @@ namespace TORTELIO.BFMainUI
                 this.grdSendFile[rowIndex - 1, 2] = this.grdSendFile[rowIndex, 2];
                 // The chosen mark moves along with the row contents, so the selection follows the
                 // row that moved.
-                this.dtSendFile.DefaultView[rowIndex - 1][3] = this.dtSendFile.DefaultView[hit.Row][3];
+                this.dtSendFile.DefaultView[rowIndex - 1][3] = this.dtSendFile.DefaultView[rowIndex][3];
                                 
                 this.grdSendFile[rowIndex, 0] = Column1;
                 this.grdSendFile[rowIndex, 1] = Column2;
@@ -1224,7 +1224,7 @@ namespace TORTELIO.BFMainUI
                 {
                     this.grdSendFile[rowIndex, 2] = false;
                 }
-                this.dtSendFile.DefaultView[hit.Row][3] = intSlec;
+                this.dtSendFile.DefaultView[rowIndex][3] = intSlec;
                 if (this.grdSendFile.IsSelected(rowIndex))
                 {
                     this.grdSendFile.UnSelect(rowIndex);
@@ -1284,7 +1284,7 @@ namespace TORTELIO.BFMainUI
                 {
                     this.grdSendFile[rowIndex, 2] = false;
                 }
-                this.dtSendFile.DefaultView[hit.Row][3] = intSlec;
+                this.dtSendFile.DefaultView[rowIndex][3] = intSlec;
 
                 if (this.grdSendFile.IsSelected(rowIndex))
                 {
@@ -1363,8 +1363,7 @@ namespace TORTELIO.BFMainUI
             DataGridCell cell = this.grdSendFile.CurrentCell;
             Rectangle rect = this.grdSendFile.GetCurrentCellBounds();
             // The hit test at the cell's left edge (3 when that edge is 0) confirms the current
-            // cell is on screen. The result replaces the shared hit field, which the move handlers
-            // also read.
+            // cell is on screen. The result replaces the shared hit field.
             this.hit = this.grdSendFile.HitTest((rect.Left > 0) ? rect.Left : 3, rect.Y);
             if (hit.Column == cell.ColumnNumber && hit.Row == cell.RowNumber)
             {
@@ -1961,7 +1960,11 @@ namespace TORTELIO.BFMainUI
                 // cleared this way.
                 if ((Keys.Delete == e.KeyCode || Keys.Back == e.KeyCode))
                 {
-                    if (this.grdSendFile.CurrentCell.ColumnNumber != COL_SENDFILE)
+                    if (this.grdSendFile.CurrentCell.ColumnNumber == COL_EXECUTE)
+                    {
+                        this.grdSendFile[this.grdSendFile.CurrentCell] = false;
+                    }
+                    else if (this.grdSendFile.CurrentCell.ColumnNumber != COL_SENDFILE)
                     {
                         this.grdSendFile[this.grdSendFile.CurrentCell] = "";
                     }
