@@ -184,10 +184,11 @@ namespace TORTELIO.BFMainUI {
                     row[0] = strFileName;
 
                     for (j = 0; j < aryProductName.Count; j++) {
+                        int nCol = aryProductID.IndexOf(((TORTELIO.BFMainUI.Comm.CProfile.PRODUCT_INFO)ProductList[j]).nProductID) + 1;
                         if (aryExName[j].Equals(strProductExName))
-                            row[j + 1] = "○";
+                            row[nCol] = "○";
                         else
-                            row[j + 1] = "";
+                            row[nCol] = "";
                     }
                     dt.Rows.Add(row);
                 }
@@ -229,7 +230,8 @@ namespace TORTELIO.BFMainUI {
                         // Index 2 requires at least three column styles, i.e. Policy plus two
                         // products. Example: width 416 with three columns gives 138 each, and the
                         // third gets 135.
-                        grdPolicy.TableStyles[0].GridColumnStyles[2].Width = nCount - COL_WIDTH;
+                        if (iColNum > 2)
+                            grdPolicy.TableStyles[0].GridColumnStyles[2].Width = nCount - COL_WIDTH;
                     }
                 }
             }
@@ -241,7 +243,8 @@ namespace TORTELIO.BFMainUI {
                 for (i = 0; i < iColNum; i++) {
                     grdPolicy.TableStyles[0].GridColumnStyles[i].Width = nCount;
                 }
-                grdPolicy.TableStyles[0].GridColumnStyles[2].Width = nCount - COL_WIDTH;
+                if (iColNum > 2)
+                    grdPolicy.TableStyles[0].GridColumnStyles[2].Width = nCount - COL_WIDTH;
             }
         }
         /// <summary>
@@ -389,8 +392,8 @@ namespace TORTELIO.BFMainUI {
             // The service is told only after the rows are committed, so it can already read them.
             if (!InsertDB(strMaxID))    // データベースに配信情報を記録
                 return false;
-            if (!InfoMainService())     // サービスに配信を通知
-                return false;
+            // Once the rows are committed the CAB is kept; a failed notice is only shown as a warning.
+            InfoMainService();     // サービスに配信を通知
 
             return true;
         }
@@ -512,17 +515,18 @@ namespace TORTELIO.BFMainUI {
         /// </summary>
         private bool CopyFile(string strMaxID) {
             int nIndex = grdPolicy.CurrentRowIndex;
+            int nFileIndex = dt.Rows.IndexOf(dt.DefaultView[nIndex].Row);
             try {
                 string strDirectoryName = GetTempFolderName(strMaxID);
                 string strFormat = grdPolicy[nIndex, 0].ToString();
                 string strSource = strDirectoryName + "\\" + strFormat;
                 // File.Copy does not overwrite, so a temp folder left over with the same ID makes
                 // this step fail. The copy is named after the grid cell text.
-                System.IO.File.Copy((string)aryFile[nIndex], strSource);
+                System.IO.File.Copy((string)aryFile[nFileIndex], strSource);
                 return true;
             }
             catch {
-                ShowWarningMsg(string.Format(Common.GetResourceString("MES_COMM_FILEDESTROY"), aryFile[nIndex]));
+                ShowWarningMsg(string.Format(Common.GetResourceString("MES_COMM_FILEDESTROY"), aryFile[nFileIndex]));
                 return false;
             }
         }
