@@ -514,6 +514,7 @@ namespace TORTELIO.BFMainUI
 				{
 					CAccessDB.Rollback();
 					MessageBox.Show(this,err.Message,Common.GetResourceString("MES_COMM_MSGTITLE"),MessageBoxButtons.OK,MessageBoxIcon.Warning);
+					return;
 				}
 			}
 			else
