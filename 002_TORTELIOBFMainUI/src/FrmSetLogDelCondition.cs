@@ -367,6 +367,7 @@ namespace TORTELIO.BFMainUI
         /// </summary>
         private bool SaveSetting()
         {
+            if(bpi == null) return false;
             // ログの削除を自動的に行うかどうか（削除するなら"1"、しないなら"0"）
             bpi.nLogDelFlag = (chkAutoDel.Checked == true) ? 1 : 0;
             bpi.nLogBackup  = (chkBackup.Checked  == true) ? 1 : 0;
