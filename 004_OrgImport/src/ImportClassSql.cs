@@ -278,14 +278,14 @@ namespace OrgImport
                 string strCO_CODE = string.IsNullOrEmpty(CO_CODE) ? "NULL" : "'" + EscapeSql(CO_CODE) + "'";
                 sbSql.AppendFormat("SELECT  A.CLASS_ID AS CLASS_ID " +
                                     " FROM BF_CLASS_M A " +
-                                    " LEFT JOIN (SELECT DEP_UID FROM US_DEPARTMENT_M WHERE DEP_CODE={0} AND CO_CODE={1}) C ON A.DEP_UID=C.DEP_UID " +
+                                    " INNER JOIN (SELECT DEP_UID FROM US_DEPARTMENT_M WHERE DEP_CODE={0} AND CO_CODE={1}) C ON A.DEP_UID=C.DEP_UID " +
                                     " WHERE A.CLASS_NAME='{2}' ", 
                                     strDEP_CODE, 
                                     strCO_CODE, 
                                     EscapeSql(CLASS_NAME));
 
-                // The LEFT JOIN does not filter rows. A class name that matches under any
-                // department is counted, and CLASS_ID takes the first row returned.
+                // The INNER JOIN keeps only classes under the given department. A class name
+                // that matches there is counted, and CLASS_ID takes the first row returned.
                 dsRes = CAccessDB.Fill(sbSql.ToString());
 
                 if (null != dsRes && dsRes.Tables.Count > 0 && dsRes.Tables[0].Rows.Count > 0)
