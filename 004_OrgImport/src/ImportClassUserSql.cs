@@ -414,7 +414,7 @@ namespace OrgImport
             try
             {
                 // The current CLASS_ID is the starting value, and the lookup may replace it
-                // through ref. CLASS_ID is written without padding here, unlike the insert.
+                // through ref. CLASS_ID is padded with zeros here, as in the insert.
                 string class_uid = tblCLASSUSER.CLASS_ID;
                 ImportClassSql.CLASS_Get_UID(tblCLASSUSER.DEP_CODE, tblCLASSUSER.CO_CODE, tblCLASSUSER.CLASS_NAME, ref class_uid);
 
@@ -423,7 +423,7 @@ namespace OrgImport
                                 " CLASS_ID='{0}' " +
                                 " " +
                                 "WHERE MBR_UID='{1}'"
-                                , EscapeSql(class_uid)
+                                , EscapeSql(class_uid.PadLeft(10, '0'))
                                 , EscapeSql(tblCLASSUSER.MBR_UID.PadLeft(10, '0'))
                                 );
 
@@ -493,7 +493,7 @@ namespace OrgImport
 
         /// <summary>
         /// Full reload: clears the table, then inserts each entry from index 1 on. If the clear
-        /// fails, nothing is inserted and 1 is still returned. A failed row sets the result to -2
+        /// fails, nothing is inserted and -1 is returned. A failed row sets the result to -2
         /// without stopping the loop. Rollback runs only when an exception escapes.
         /// </summary>
         public static int CLASSUSER_New_Import()
@@ -521,6 +521,10 @@ namespace OrgImport
                         }
                         CLASSUSER_INSERT_SuccessCount++;
                     }
+                }
+                else
+                {
+                    ret = -1;
                 }
             }
             catch (System.Exception ex)
