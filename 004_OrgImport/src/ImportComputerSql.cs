@@ -466,13 +466,11 @@ namespace OrgImport
                         Computer_UpdateData(nCount);
 
                         // BF_COMPUTER_Mの挿入処理
-                        nResult = Computer_ExecInsertSql(nCount);
                         // An insert counts as a success only when exactly one row is affected.
-                        if (nResult != 1)
+                        if (Computer_ExecInsertSql(nCount) != 1)
                         {
                             SysLog.Error("COMPUTER_NAME:[" + tbl_COMPUTER[nCount].COMPUTER_NAME + "]" + Properties.Resources.MSG_COMPUTER_CSV_INSERT_FAILED);
-                            // nResult is overwritten on every pass, so the returned value reflects
-                            // only the last row processed, or -2 if that row failed.
+                            // Once any row fails, nResult stays -2 for the rest of the run.
                             nResult = -2;
                             COMPUTER_INSERT_FailedCount++;
                         }
@@ -481,6 +479,10 @@ namespace OrgImport
                             COMPUTER_INSERT_SuccessCount++;
                         }
                     }
+                }
+                else
+                {
+                    nResult = -1;
                 }
             }
             catch (Exception ex)
