@@ -518,7 +518,7 @@ namespace OrgImport
 					EscapeSql(tblDept.DEP_ALIAS),
 					SqlNumber(tblDept.DEP_CLASS_CODE),
 					SqlNumber(tblDept.SHOW_ORDER),
-					EscapeSql(tblDept.CO_CODE =="0" ? tblDept.CO_CODE : tblDept.CO_CODE.PadLeft(10, '0')),
+					EscapeSql(tblDept.CO_UID =="0" ? tblDept.CO_UID : tblDept.CO_UID.PadLeft(10, '0')),
                     EscapeSql(tblDept.CO_CODE),
                     EscapeSql(tblDept.CO_NAME),
 					EscapeSql(tblDept.DEP_CODE));
@@ -651,7 +651,7 @@ namespace OrgImport
                     for (i = 1; i < tbl_Dept.Count; i++)
 					{
                         Dept_UpdateData(i);
-						if (Dept_ExecInsertSql(i) == -1)
+						if (Dept_ExecInsertSql(i) != 1)
 						{
 							SysLog.Error("DEP_CODE:[" + tbl_Dept[i].DEP_CODE + "]" + Properties.Resources.MSG_DEPARTMENT_CSV_INSERT_FAILED);
 							ret = -2;
