@@ -526,7 +526,7 @@ namespace OrgImport
 
             try
             {
-                // Inserts run only after the wipe succeeds; if it fails the method returns 1 with
+                // Inserts run only after the wipe succeeds; if it fails the method returns -1 with
                 // nothing inserted and no failure counted.
                 if (MBR_Truncate())
                 {    //個人Master全件削除
@@ -549,6 +549,10 @@ namespace OrgImport
                             MBR_INSERT_SuccessCount++;
                         }
                     }
+                }
+                else
+                {
+                    ret = -1;
                 }
             }
             catch (Exception ex)
