@@ -416,12 +416,16 @@ namespace OrgImport
                         }
                     }
                 }
+                else
+                {
+                    ret = -1;
+                }
             }
             catch (Exception ex)
             {
                 // Failed row inserts do not come through here, because they are counted and the
-                // loop goes on. Only exceptions that escape the loop cause the rollback and return
-                // -1.
+                // loop goes on. Only exceptions that escape the loop cause the rollback; they also
+                // return -1.
                 CAccessDB.Rollback();
                 SysLog.Error(ex.Message);
                 ret = -1;
