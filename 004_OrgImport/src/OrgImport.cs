@@ -130,6 +130,9 @@ namespace OrgImport
                 return;
             }
             SysLog.Info(Properties.Resources.MSG_CHECK_OK);
+            strDSNName = txtBoxODBCResource.Text;
+            strDBUserID = txtBoxUser.Text;
+            strDBPassword = txtBoxPwd.Text;
 
             // Each mode asks for its own confirmation. Cancelling either one ends the handler
             // before any database or file work is done.
@@ -401,8 +404,8 @@ namespace OrgImport
         private bool ConnectDB()
         {
             SysLog.Info("ConnectDB IN.");
-	        // This check uses the values read from the registry in the constructor, not the text
-	        // boxes. An empty user ID fails here, while an empty password is allowed.
+	        // This check uses the values taken from the text boxes when OK was pressed.
+	        // An empty user ID fails here, while an empty password is allowed.
 	        if (strDSNName.Length == 0 || strDBUserID.Length == 0)
             {
                 Comm.Common.ShowErrorMsg(this.Owner, Properties.Resources.MSG_COMM_DBINFONULL);
@@ -466,14 +469,21 @@ namespace OrgImport
             SysLog.Info("ReadFromCSV IN.");
 	        string path="";
             bool result=true;
+            DeptList = new List<List<string>>();
+            MemberList = new List<List<string>>();
+            AttachList = new List<List<string>>();
+            ComputerList = new List<List<string>>();
+            PolicyList = new List<List<string>>();
+            UserList = new List<List<string>>();
+            ClassList = new List<List<string>>();
+            ClassUserList = new List<List<string>>();
             // 読み込みCSV対象フィアルのパス取得
             if (ImportTableCount[Properties.Resources.CSV_DEPARTMENT_FILE_NAME] == true)
             {
                 // 部署
                 path = dirCSV.Path + "\\" + Properties.Resources.CSV_DEPARTMENT_FILE_NAME;
-                // A list is only replaced when its file exists. Otherwise it keeps whatever the
-                // static field already holds, which is an empty list unless an earlier run in the
-                // same process filled it.
+                // A list is only replaced when its file exists. Otherwise it stays the empty list
+                // set at the start of this method.
                 DeptList = _ReadFromCSV(path);
                 // 部署CSVファイルが見つかりません。
                 if (DeptList == null)
@@ -1305,15 +1315,19 @@ namespace OrgImport
         private void ThreadProgress()
         {
             MethodInvoker invoker = new MethodInvoker(this.ShowProcessBar);
+            myIncrease = null;
             // BeginInvoke is used rather than Invoke because ShowDialog blocks until the progress
             // window closes. A synchronous call would stall this thread for the whole import and
             // the polling loop below would never run.
             this.BeginInvoke(invoker);
 
             // ShowProcessBar runs asynchronously via BeginInvoke, and myIncrease is assigned
-            // inside it. The one-second pause gives the UI thread time to create the window and
-            // set the delegate before the first Invoke uses it.
-            System.Threading.Thread.Sleep(1000);
+            // inside it. This thread waits until the UI thread has created the window and set
+            // the delegate before the first Invoke uses it.
+            while (myIncrease == null)
+            {
+                System.Threading.Thread.Sleep(50);
+            }
 
             bool result = false;
             object objResultHandle = null;
