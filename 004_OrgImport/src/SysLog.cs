@@ -64,7 +64,7 @@ namespace OrgImport
                     writer = null;
                 }
             }
-            catch (IOException)
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 if (writer != null)
                 {
@@ -106,7 +106,7 @@ namespace OrgImport
                     writer = null;
                 }
             }
-            catch (IOException)
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 if (writer != null)
                 {
@@ -148,7 +148,7 @@ namespace OrgImport
                     writer = null;
                 }
             }
-            catch (IOException)
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 if (writer != null)
                 {
@@ -186,7 +186,7 @@ namespace OrgImport
                     writer = null;
                 }
             }
-            catch (IOException)
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 if (writer != null)
                 {
@@ -223,7 +223,7 @@ namespace OrgImport
                     writer = null;
                 }
             }
-            catch (IOException)
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 if (writer != null)
                 {
@@ -257,10 +257,11 @@ namespace OrgImport
                         {
                             // File.Move fails if the target exists, so the previous backup is
                             // deleted first and only one backup is ever kept.
-                            if (File.Exists(Path.GetFileNameWithoutExtension(logPath) + "_bk.log"))
-                                File.Delete(Path.GetFileNameWithoutExtension(logPath) + "_bk.log");
+                            string backupPath = Path.Combine(Path.GetDirectoryName(logPath), Path.GetFileNameWithoutExtension(logPath) + "_bk.log");
+                            if (File.Exists(backupPath))
+                                File.Delete(backupPath);
                                 
-                            File.Move(GetLogFilePath(), Path.GetFileNameWithoutExtension(logPath) + "_bk.log");
+                            File.Move(GetLogFilePath(), backupPath);
                         }
                     }
                 }
