@@ -11,7 +11,7 @@ namespace TORTELIO.OrgExport
 {
 	/// <summary>
 	/// Dialog that exports eight tables to fixed-name CSV files in the chosen folder. Each file has
-	/// a header row and comma-joined, unquoted fields.
+	/// a header row and comma-joined fields, quoted only when they contain a comma or line break.
 	/// </summary>
 	public class FrmExport : System.Windows.Forms.Form
 	{		
@@ -547,7 +547,7 @@ namespace TORTELIO.OrgExport
 						
 						if (bSpecialCase == false)
 						{
-							strOut += ConvertCodeField(dc.ColumnName, strTmp) + ",";			
+							strOut += QuoteCsvField(ConvertCodeField(dc.ColumnName, strTmp)) + ",";			
 						}
 						else
 						{							
@@ -667,6 +667,15 @@ namespace TORTELIO.OrgExport
 					break;
 			}
 			return strFieldValue;
+		}
+
+		private string QuoteCsvField(string strValue)
+		{
+			if (strValue.IndexOf(',') >= 0 || strValue.IndexOf('\r') >= 0 || strValue.IndexOf('\n') >= 0)
+			{
+				return "\"" + strValue.Replace("\"", "\"\"") + "\"";
+			}
+			return strValue;
 		}
 	}
 }
