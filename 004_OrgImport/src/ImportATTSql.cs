@@ -414,6 +414,10 @@ namespace OrgImport
                         }
                     }
                 }
+                else
+                {
+                    nRes = -1;
+                }
             }
             catch (System.Exception ex)
             {

@@ -434,6 +434,10 @@ namespace OrgImport
 
                     }
                 }
+                else
+                {
+                    nRes = -1;
+                }
             }
             catch (Exception ex)
             {

@@ -673,6 +673,10 @@ namespace OrgImport
 						}
 					}
 				}
+				else
+				{
+					ret = -1;
+				}
 			}
 			catch (Exception ex)
 			{

@@ -392,6 +392,10 @@ namespace OrgImport
                         }
                     }
                 }
+                else
+                {
+                    nRes = -1;
+                }
             }
             catch (Exception ex)
             {
