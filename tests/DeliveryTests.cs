@@ -342,6 +342,43 @@ namespace BarrierFrame.Tests
 			}
 		}
 
+		[Fact]
+		public void PresentPolicyOpensWithAColumnShrunkToNothingAndKeepsItsDeliveryWhenTheEngineIsNotRunning()
+		{
+			const string KEY_COLUMNS = "SOFTWARE\\TORTELIO\\BarrierFrame\\UI\\TempPolicy\\Column";
+			AddOrganisation();
+			CProfile.PRODUCT_INFO product = SampleAgent();
+			string strFile = "T" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".pol";
+			File.WriteAllText(DefineFile(product, strFile), "policy");
+			// The product's column (the only one besides ポリシー) was dragged to nothing when the dialog last closed.
+			CAccessReg.SetRegistryValueEx(KEY_COLUMNS, "1", 0);
+			string strPort = Environment.GetEnvironmentVariable("BF_ENGINE_PORT");
+			// A port nobody listens on: no engine window.
+			Environment.SetEnvironmentVariable("BF_ENGINE_PORT", "1");
+			try
+			{
+				using (FrmSendPolicyForPresent form = new FrmSendPolicyForPresent(new[] { PC02 }))
+				{
+					form.Show();
+					Application.DoEvents();
+					ChoosePolicy(form, strFile);
+					Assert.Equal(new[] { "メインサービスが見つかりません。メインサービスが起動しているか確認してください。" },
+						Dialogs.Answer(DialogResult.OK, () => Priv.Call(form, "btnSend_Click", form, EventArgs.Empty)));
+				}
+
+				// The delivery is recorded, so its package stays for the engine to send when it runs.
+				string strSession = LastSession();
+				Assert.Equal(strFile, CAccessDB.GetADataString("select SEND_FILE_NAME from BF_SEND_CONTENT where SEND_SESSION_ID=?", P(int.Parse(strSession))));
+				Assert.Equal(new[] { @"Settings\bfset.xml", strFile }, CabFiles(CAccessFile.PATH_DEFINETEMP + "\\" + strSession + ".cab"));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("BF_ENGINE_PORT", strPort);
+				CAccessReg.SetRegistryValueEx(KEY_COLUMNS, "1", 100);
+				File.Delete(DefineFile(product, strFile));
+			}
+		}
+
 		static DataTable WorkflowQuery(string strSql)
 		{
 			using (OdbcConnection connection = new OdbcConnection("DSN=WKFlow;uid=bf;pwd=bf"))

@@ -119,6 +119,15 @@ namespace BarrierFrame.Tests
 					+ "FROM US_DEP_PARENT_SEARCH WHERE DEP_UID = ?", uid, parent);
 		}
 
+		public static void Exec(string sql, params object[] values)
+		{
+			using (OdbcConnection db = new OdbcConnection(CONNECT))
+			{
+				db.Open();
+				Exec(db, sql, values);
+			}
+		}
+
 		static void Exec(OdbcConnection db, string sql, params object[] values)
 		{
 			OdbcCommand cmd = new OdbcCommand(sql, db);

@@ -77,6 +77,17 @@ namespace BarrierFrame.Tests
 			Assert.Equal(2, Lines(dir, 5).Length);
 		}
 
+		[Fact]
+		public void ANameWithACommaIsWrittenAsOneQuotedField()
+		{
+			OrgDb.Reset();
+			OrgDb.Exec("UPDATE US_DEPARTMENT_M SET DEP_NAME = ? WHERE DEP_UID = ?", "営業部,東京", "0200000005");
+			string dir = NewFolder();
+			Export(dir, t => DialogResult.OK);
+
+			Assert.Equal("0,,100000001,200000005,100000001,\"営業部,東京\",\"営業部,東京\",5,1,標準,中", Lines(dir, 0)[3]);
+		}
+
 		static string[] Lines(string dir, int file)
 		{
 			return File.ReadAllLines(Path.Combine(dir, FILES[file]));

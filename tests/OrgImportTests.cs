@@ -10,13 +10,12 @@ namespace BarrierFrame.Tests
 {
 	public class OrgImportTests
 	{
-		// OrgImport started afresh with its folder list at dir and the mode chosen, OK clicked, run until it has shown
-		// the given number of message boxes (all answered OK) and its progress window is gone; returns their texts.
-		static List<string> Import(string dir, bool update, int messages)
+		// OrgImport started afresh with its folder list at dir and the mode chosen (and its data source typed in when
+		// given), OK clicked, run until it has shown the given number of message boxes (all answered OK) and its
+		// progress window is gone; returns their texts.
+		static List<string> Import(string dir, bool update, int messages, string dsn = null)
 		{
 			Type type = Priv.Type("OrgImport", "OrgImport.OrgImport");
-			foreach (string list in new[] { "DeptList", "MemberList", "AttachList", "ComputerList", "PolicyList", "UserList", "ClassList", "ClassUserList" })
-				type.GetField(list).SetValue(null, new List<List<string>>());
 			// The log goes beside the entry program, which here is the test runner.
 			Priv.Type("OrgImport", "OrgImport.SysLog").GetField("logPath", BindingFlags.NonPublic | BindingFlags.Static)
 				.SetValue(null, Path.Combine(dir, "OrgImport.log"));
@@ -25,6 +24,8 @@ namespace BarrierFrame.Tests
 			form.Show();
 			((DirListBox)Priv.Get(form, "dirCSV")).Path = dir;
 			((RadioButton)Priv.Get(form, update ? "radUpdate" : "radNew")).Checked = true;
+			if (dsn != null)
+				((TextBox)Priv.Get(form, "txtBoxODBCResource")).Text = dsn;
 			using (var boxes = new MessageBoxes(t => DialogResult.OK))
 			{
 				Priv.Call(form, "btnOK_Click", null, EventArgs.Empty);
@@ -57,6 +58,19 @@ namespace BarrierFrame.Tests
 		}
 
 		[Fact]
+		public void ImportConnectsToTheDataSourceTypedIn()
+		{
+			OrgDb.Reset();
+			string dir = OrgExportTests.NewFolder();
+			OrgExportTests.Export(dir, t => DialogResult.OK);
+			OrgDb.Clear();
+			List<string> cleared = OrgDb.Organisation();
+
+			Assert.Equal(new[] { ASK_NEW, "データベースに接続できませんでした。" }, Import(dir, false, 2, "NoSuchDSN"));
+			Assert.Equal(cleared, OrgDb.Organisation());
+		}
+
+		[Fact]
 		public void UpdateFileDeletesOneLoginAccountAndAddsAnother()
 		{
 			OrgDb.Reset();
@@ -70,6 +84,20 @@ namespace BarrierFrame.Tests
 			Assert.Equal(new[] { "0200000005,0300000006,t-yamada,DOM\\PC1,標準,3" }, OrgDb.Rows(
 				"SELECT u.DEP_UID, u.MBR_UID, u.LOGIN_ACCOUNT, u.COMPUTER_NAME, s.POLICYSET_NAME, u.PRIORITY_ID FROM BF_USER_M u "
 				+ "JOIN BF_PLICYSET_M s ON s.POLICYSET_ID = u.POLICYSET_ID"));
+		}
+
+		[Fact]
+		public void UpdateFileAddsAClassOfANameThatAnotherDepartmentHas()
+		{
+			OrgDb.Reset();
+			string dir = OrgExportTests.NewFolder();
+			File.WriteAllLines(Path.Combine(dir, "クラステーブル.csv"), new[] {
+				"クラステーブル,ｲﾝﾎﾟｰﾄﾌﾗｸﾞ,会社Code,部署Code,クラス名称,ﾎﾟﾘｼｰｾｯﾄ名称,優先度",
+				"0,1,100000003,100000003,開発クラス,標準,高" });
+
+			Assert.Equal(new[] { "更新モードでインポートを実行しますか？", DONE }, Import(dir, true, 2));
+			Assert.Equal(new[] { "0200000004,開発クラス,3", "0200000005,開発クラス,2" },
+				OrgDb.Rows("SELECT DEP_UID, CLASS_NAME, PRIORITY_ID FROM BF_CLASS_M ORDER BY DEP_UID"));
 		}
 
 		[Fact]
