@@ -116,7 +116,7 @@ namespace BarrierFrame.Tests
 				Assert.NotEqual("", strID);
 				DataTable dt = CAccessDB.Fill("select PRODUCT_ID,FILE_NAME from BF_PLICY_M where POLICYSET_ID=?", P(int.Parse(strID))).Tables[0];
 				Assert.Equal(1, dt.Rows.Count);
-				// FrmMain.4.cs reads PRODUCT_ID with GetHashCode and splits FILE_NAME at ';'.
+				// FrmMain.DeliveryAndTreeDrag.cs reads PRODUCT_ID with GetHashCode and splits FILE_NAME at ';'.
 				Assert.Equal(product.nProductID, dt.Rows[0]["PRODUCT_ID"].GetHashCode());
 				Assert.Equal(strFileName, dt.Rows[0]["FILE_NAME"].ToString());
 			}
