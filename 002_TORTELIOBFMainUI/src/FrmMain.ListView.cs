@@ -58,14 +58,14 @@ namespace TORTELIO.BFMainUI
 			{
 				switch(nType)
 				{
-					case 0: return JP_ROOT;
-					case 1: return JP_NOTLOGIN;
-					case 2: return JP_COMPANY;
-					case 3: return JP_DEPARTMENT;
-					case 4: return JP_CLASS;
-					case 5: return JP_USER;
-					case 6: return JP_COMPUTER;
-					case 7: return JP_SEARCHRESULT;
+					case TYPE_ROOT: return JP_ROOT;
+					case TYPE_NOTLOGIN: return JP_NOTLOGIN;
+					case TYPE_COMPANY: return JP_COMPANY;
+					case TYPE_DEPARTMENT: return JP_DEPARTMENT;
+					case TYPE_CLASS: return JP_CLASS;
+					case TYPE_USER: return JP_USER;
+					case TYPE_COMPUTER: return JP_COMPUTER;
+					case TYPE_SEARCHRESULT: return JP_SEARCHRESULT;
 				}
 				return "";
 			}
@@ -80,7 +80,7 @@ namespace TORTELIO.BFMainUI
 			/// </summary>
 			public string GetPolicyChangeName()
 			{
-				if(nType != 6)
+				if(nType != TYPE_COMPUTER)
 					return "";
 				return (nChangeFlag == 1) ? JP_SETTING_HAVE : JP_SETTING_NOT;
 			}
@@ -283,22 +283,22 @@ namespace TORTELIO.BFMainUI
 					continue;
 				switch(ti.nType)
 				{
-					case 0:
-					case 1:
-					case 2:
-					case 3:
+					case TYPE_ROOT:
+					case TYPE_NOTLOGIN:
+					case TYPE_COMPANY:
+					case TYPE_DEPARTMENT:
 						if(tiItem.strDepUID == ti.strDepUID)
 							return item;
 						break;
-					case 4:
+					case TYPE_CLASS:
 						if(tiItem.strClassUID == ti.strClassUID)
 							return item;
 						break;
-					case 5:
+					case TYPE_USER:
 						if(tiItem.strUserUID == ti.strUserUID)
 							return item;
 						break;
-					case 6:
+					case TYPE_COMPUTER:
 						if(tiItem.strComputerUID == ti.strComputerUID)
 							return item;
 						break;
@@ -545,28 +545,28 @@ namespace TORTELIO.BFMainUI
 				DataSet ds = null;
 				switch(ti.nType)
 				{
-					case 0:
+					case TYPE_ROOT:
 						ds = CAccessDB.Fill("SELECT COMPUTER_ID FROM BF_COMPUTER_M ORDER BY COMPUTER_ID");
 						break;
-					case 1:
-					case 2:
-					case 3:
+					case TYPE_NOTLOGIN:
+					case TYPE_COMPANY:
+					case TYPE_DEPARTMENT:
 						// 配下の部署も含む
 						ds = CAccessDB.Fill("SELECT COMPUTER_ID FROM BF_COMPUTER_M WHERE DEP_UID = ? OR DEP_UID IN " +
 							"(SELECT DEP_UID FROM US_DEP_PARENT_SEARCH WHERE L_DEP_UID = ?) ORDER BY COMPUTER_ID",
 							new OdbcParameter("@DEP_UID", ti.strDepUID), new OdbcParameter("@L_DEP_UID", ti.strDepUID));
 						break;
-					case 4:
+					case TYPE_CLASS:
 						ds = CAccessDB.Fill("SELECT COMPUTER_ID FROM BF_COMPUTER_M WHERE CLASS_ID = ? ORDER BY COMPUTER_ID",
 							new OdbcParameter("@CLASS_ID", ti.strClassUID));
 						break;
-					case 5:
+					case TYPE_USER:
 						// ユーザがログインしているコンピュータ
 						ds = CAccessDB.Fill("SELECT COMPUTER_ID FROM BF_COMPUTER_M WHERE LOGIN_ACCOUNT IN " +
 							"(SELECT LOGIN_ACCOUNT FROM BF_USER_M WHERE MBR_UID = ?) ORDER BY COMPUTER_ID",
 							new OdbcParameter("@MBR_UID", ti.strUserUID));
 						break;
-					case 6:
+					case TYPE_COMPUTER:
 						if(!alIDs.Contains(ti.strComputerUID))
 							alIDs.Add(ti.strComputerUID);
 						break;
@@ -632,13 +632,13 @@ namespace TORTELIO.BFMainUI
 			{
 				foreach(TOTAL_INFO ti in items)
 				{
-					if(ti.nType < 2 || ti.nType > 6)
+					if(ti.nType < TYPE_COMPANY || ti.nType > TYPE_COMPUTER)
 						bDelete = false;
-					if(ti.nType < 0 || ti.nType > 6)
+					if(ti.nType < TYPE_ROOT || ti.nType > TYPE_COMPUTER)
 						bSend = false;
 				}
 			}
-			bool bProperty = bConnected && nCount == 1 && ((TOTAL_INFO)items[0]).nType >= 1 && ((TOTAL_INFO)items[0]).nType <= 6;
+			bool bProperty = bConnected && nCount == 1 && ((TOTAL_INFO)items[0]).nType >= TYPE_NOTLOGIN && ((TOTAL_INFO)items[0]).nType <= TYPE_COMPUTER;
 			mnuDelete.Enabled = mnuPOPDelete.Enabled = bDelete;
 			mnuSetProperty.Enabled = mnuPopProperty.Enabled = bProperty;
 
@@ -696,17 +696,17 @@ namespace TORTELIO.BFMainUI
 				CAccessDB.BeginTransaction();
 				switch(ti.nType)
 				{
-					case 2:
-					case 3:
+					case TYPE_COMPANY:
+					case TYPE_DEPARTMENT:
 						DeleteDepartment(ti.strDepUID);
 						break;
-					case 4:
+					case TYPE_CLASS:
 						DeleteClass(ti.strClassUID);
 						break;
-					case 5:
+					case TYPE_USER:
 						DeleteUser(ti.strUserUID, ti.strDepUID, ti.strClassUID);
 						break;
-					case 6:
+					case TYPE_COMPUTER:
 						CAccessDB.NonQuery("DELETE FROM BF_PRODUCT_STATUS WHERE COMPUTER_ID = ?", new OdbcParameter("@COMPUTER_ID", ti.strComputerUID));
 						CAccessDB.NonQuery("DELETE FROM BF_COMPUTER_M WHERE COMPUTER_ID = ?", new OdbcParameter("@COMPUTER_ID", ti.strComputerUID));
 						break;
@@ -1046,18 +1046,18 @@ namespace TORTELIO.BFMainUI
 			Form frmProp = null;
 			switch(ti.nType)
 			{
-				case 1:
-				case 2:
-				case 3:
+				case TYPE_NOTLOGIN:
+				case TYPE_COMPANY:
+				case TYPE_DEPARTMENT:
 					frmProp = new FrmSetGroup(ti.strPUID, ti.strDepUID, false, ti.nType);
 					break;
-				case 4:
+				case TYPE_CLASS:
 					frmProp = new FrmSetGroup(ti.strPUID, ti.strClassUID, false, ti.nType);
 					break;
-				case 5:
+				case TYPE_USER:
 					frmProp = new FrmSetUser(ti.strDepUID, ti.strClassUID, ti.strUserUID, ti.nType, false);
 					break;
-				case 6:
+				case TYPE_COMPUTER:
 					frmProp = new FrmSetComputer(ti.strDepUID, ti.strClassUID, ti.strComputerUID, ti.nType, false);
 					break;
 				default:
@@ -1073,7 +1073,7 @@ namespace TORTELIO.BFMainUI
 				if(node != null)
 				{
 					string strName;
-					if(ti.nType == 4)
+					if(ti.nType == TYPE_CLASS)
 						strName = CAccessDB.GetADataString("SELECT CLASS_NAME FROM BF_CLASS_M WHERE CLASS_ID = ?", new OdbcParameter("@CLASS_ID", ti.strClassUID));
 					else
 						strName = CAccessDB.GetADataString("SELECT DEP_NAME FROM US_DEPARTMENT_M WHERE DEP_UID = ?", new OdbcParameter("@DEP_UID", ti.strDepUID));
@@ -1139,7 +1139,7 @@ namespace TORTELIO.BFMainUI
 			TOTAL_INFO ti = tis[0];
 			TreeNode node;
 			// The policy comes from the nearest group above the object that has its own set.
-			if(ti.nType >= 1 && ti.nType <= 4)
+			if(ti.nType >= TYPE_NOTLOGIN && ti.nType <= TYPE_CLASS)
 			{
 				node = FindNode(ti);
 				node = (node == null) ? null : node.Parent;
@@ -1321,7 +1321,7 @@ namespace TORTELIO.BFMainUI
 			TOTAL_INFO[] tis = SelectedItem;
 			if(tis == null)
 				return;
-			if(tis[0].nType >= 1 && tis[0].nType <= 4)
+			if(tis[0].nType >= TYPE_NOTLOGIN && tis[0].nType <= TYPE_CLASS)
 			{
 				TreeNode node = FindNode(tis[0]);
 				if(node == null)
