@@ -700,7 +700,7 @@ namespace TORTELIO.BFMainUI
 				System.Windows.Forms.Cursor.Current = Cursors.WaitCursor ;
 
 				int nState=0;
-				nState = CAccessReg.GetRegistryValueEx( strRegPath, "State", 0 ) ;
+				nState = CAccessReg.GetRegistryValueEx( strRegPath, "State", WINDOW_STATE_NORMAL ) ;
 				if ( WINDOW_STATE_NORMAL == nState )
 				{
 					this.WindowState=FormWindowState.Normal;

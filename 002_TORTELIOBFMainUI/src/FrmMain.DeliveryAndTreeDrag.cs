@@ -197,7 +197,7 @@ namespace TORTELIO.BFMainUI
 			{
 				const string sClass				= WINDOWNAME_FOR_MAINSRV;
 				const string wndName = null;
-				const uint msgCode = 3025;
+				const uint msgCode = WM_BFCMD_HAISIN;
 				int wParam = 0;
 				int lParam = 0;
 
@@ -443,7 +443,7 @@ namespace TORTELIO.BFMainUI
 			{
 				const string sClass				= WINDOWNAME_FOR_MAINSRV;
 				const string wndName = null;
-				const uint msgCode = 3025;
+				const uint msgCode = WM_BFCMD_HAISIN;
 				int wParam = 0;
 				int lParam = 0;
 

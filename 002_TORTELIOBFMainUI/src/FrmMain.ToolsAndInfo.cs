@@ -532,7 +532,7 @@ namespace TORTELIO.BFMainUI {
                 // marked with a leading "*"; the priority values are copied as they are.
                 if(ti.strPolicySetName.Length <= 0)
                     if(strPPolicySetID.Length > 0) {
-                        ti.strPolicySetName = "*" + strPPolicySetName;
+                        ti.strPolicySetName = UP_POLICYSET_FLAG + strPPolicySetName;
                         ti.strPriorityID = strPPriorityID;
                         ti.strPriorityName = strPPriorityName;
                     } else {

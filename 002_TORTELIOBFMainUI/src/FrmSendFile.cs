@@ -1842,9 +1842,9 @@ namespace TORTELIO.BFMainUI
             }//転送出来るながい 20090912　
             // The folder of the row just entered is checked against the 256 limit, so an over-long
             // value is reported before sending.
-            if (DataCheck.GetByteLength(dtSendFile.Rows[nLastRow][COL_SENTFOLDER].ToString()) > 256)
+            if (DataCheck.GetByteLength(dtSendFile.Rows[nLastRow][COL_SENTFOLDER].ToString()) > MAX_FOLDER_LENGTH)
             {
-                ShowErrMsg(string.Format(Comm.Common.GetResourceString("MES_COMM_INPUTLENGTH"), 256.ToString()));
+                ShowErrMsg(string.Format(Comm.Common.GetResourceString("MES_COMM_INPUTLENGTH"), MAX_FOLDER_LENGTH.ToString()));
             }
 
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
@@ -2169,7 +2169,7 @@ namespace TORTELIO.BFMainUI
 
                 for (int i = 0; i < grdCount; i++)
                 {
-                    if (dtSendFile.DefaultView[i][3].ToString() == "1")
+                    if (dtSendFile.DefaultView[i][3].ToString() == SEL_BE)
                     {
                         Check = true;
                         break;

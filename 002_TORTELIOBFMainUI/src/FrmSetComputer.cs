@@ -422,7 +422,7 @@ namespace TORTELIO.BFMainUI
 				sp.Parameters.Add(sp2);
 
 				sp.CommandText = "{ call prdGetUID(?, ?, ?, ?, ?) }";	//ｺﾝﾋﾟｭｰﾀ
-				sp.CommandTimeout = 2000;
+				sp.CommandTimeout = CAccessDB.COMMAND_TIMEOUT;
 				sp.Transaction = CAccessDB.myTransaction;
 
 				sp.ExecuteNonQuery();

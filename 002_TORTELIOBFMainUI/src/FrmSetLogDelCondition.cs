@@ -525,7 +525,7 @@ namespace TORTELIO.BFMainUI
 
             // ログ削除条件の単位。"単位は 0:日, 1:月"
             // 読み取った値の妥当性が示されていない場合（初回起動時など）
-            if(bpi.nLogDelConditionUnit != 1 && bpi.nLogDelConditionUnit != 0)
+            if(bpi.nLogDelConditionUnit != MONTHUNIT && bpi.nLogDelConditionUnit != DAYUNIT)
             {
                 return false;
             }
