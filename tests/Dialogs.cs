@@ -25,9 +25,8 @@ namespace BarrierFrame.Tests
 				// Copied with room to spare: the other thread may open a form meanwhile.
 				Form[] forms = new Form[Application.OpenForms.Count + 8];
 				((ICollection)Application.OpenForms).CopyTo(forms, 0);
-				foreach (Form form in forms)
+				foreach (Form f in forms)
 				{
-					Form f = form;
 					if (f == null)
 						continue;
 					if (f.GetType().Name == "MessageBoxForm" && !answered.Contains(f))

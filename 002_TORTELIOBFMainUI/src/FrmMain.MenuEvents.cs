@@ -612,7 +612,7 @@ namespace TORTELIO.BFMainUI
 					if (null != tnNode)
 						tnNode.Remove();								// ツリーノードの削除を行う
 					if (null != lsvItem)
-						lsvGroupInfo.Items.Remove((ListViewItem)lsvItem);	// リストビューアイテムを削除する
+						lsvGroupInfo.Items.Remove(lsvItem);	// リストビューアイテムを削除する
 				}
 			}
 			// ステータスバーを更新する

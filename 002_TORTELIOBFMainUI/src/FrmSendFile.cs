@@ -1554,7 +1554,7 @@ namespace TORTELIO.BFMainUI
             }
 
             if (DataGrid.HitTestType.ColumnHeader == hit.Type && hit.Column < this.tableStyleSendFile.GridColumnStyles.Count
-                && (Int32)MouseButtons.Left == (Int32)e.Button)
+                && MouseButtons.Left == e.Button)
             {
                 SetButtonStatus();
             }
@@ -1580,7 +1580,7 @@ namespace TORTELIO.BFMainUI
                 else
                 {
                     if (DataGrid.HitTestType.ColumnHeader == hit.Type && hit.Column < this.tableStyleSendFile.GridColumnStyles.Count
-                        && (Int32)MouseButtons.Left == (Int32)e.Button)
+                        && MouseButtons.Left == e.Button)
                     {
                         return;
                     }
@@ -1948,7 +1948,7 @@ namespace TORTELIO.BFMainUI
             }
             m_strKeyDown = "";
 
-            if (e.KeyCode == (Keys)Keys.Escape)
+            if (e.KeyCode == Keys.Escape)
             {
                 this.Close();
                 return;

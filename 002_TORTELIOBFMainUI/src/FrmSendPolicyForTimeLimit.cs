@@ -897,10 +897,10 @@ namespace TORTELIO.BFMainUI {
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
 			// Ctrl+A and Ctrl+Shift+A are swallowed here and never reach the controls.
-			if((int)keyData == (int)(Keys.Control | Keys.A)) {
+			if(keyData == (Keys.Control | Keys.A)) {
 				return true;//コントロールに対応しない処理は、放棄する
 			}
-			if((int)keyData == (int)(Keys.Control | Keys.Shift | Keys.A))
+			if(keyData == (Keys.Control | Keys.Shift | Keys.A))
 			{
 				return true;
 			}
@@ -950,7 +950,7 @@ namespace TORTELIO.BFMainUI {
 			base.WndProc (ref m);
 
 			//カラムヘッダーをクリックしたとき
-			if (m.Msg != (int)0x0000001C && bColumnHeader) {
+			if (m.Msg != 0x0000001C && bColumnHeader) {
 				int iRow = this.dt.Rows.Count;
 				if(iRow <= 0) {//グリッドに行が無いとき
 					this.grdPolicy_Leave(null,null);
@@ -966,7 +966,7 @@ namespace TORTELIO.BFMainUI {
 				
 			}
 
-			if (m.Msg == (int)0x0000001C && bColumnHeader) {
+			if (m.Msg == 0x0000001C && bColumnHeader) {
 				bColumnHeader = false;
 			}
 		}

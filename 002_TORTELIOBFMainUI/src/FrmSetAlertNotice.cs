@@ -556,7 +556,7 @@ namespace TORTELIO.BFMainUI
 				lsvMailAddrTo.Items.RemoveAt((int)v[k]);
 			}
 
-			txtMailAddrTo_TextChanged(null as object, null as EventArgs);
+			txtMailAddrTo_TextChanged(null, null);
 			lsvMailAddrTo.Focus();
 		}
 

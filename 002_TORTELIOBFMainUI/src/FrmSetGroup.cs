@@ -351,7 +351,7 @@ namespace TORTELIO.BFMainUI
 			{
 				if( ! strValue.Equals( string.Empty))
 				{
-					IDictionaryEnumerator  id = (IDictionaryEnumerator)ht.GetEnumerator();
+					IDictionaryEnumerator  id = ht.GetEnumerator();
 					// Hashtable enumeration order is not defined, so if two IDs carry the same
 					// name, which key comes back is not fixed. Only the first match found is used.
 					while( id.MoveNext())

@@ -879,7 +879,7 @@ namespace TORTELIO.BFMainUI
 				return;
 			}
 
-			int rowid = (int)grdNetWork.CurrentCell.RowNumber;
+			int rowid = grdNetWork.CurrentCell.RowNumber;
 
 			// With no valid current row, the delete button is disabled instead.
 			if(rowid < 0 || rowid+1 > dt.Rows.Count)
@@ -1395,7 +1395,7 @@ namespace TORTELIO.BFMainUI
 				{	
 					//編集モードあり
 
-					WinAPI.SendMessage((int)grdNetWork.Handle, (int)0x0100/*WM_KEYDOWN*/ ,  (int)0x71, 0/*F2*/);
+					WinAPI.SendMessage((int)grdNetWork.Handle, 0x0100/*WM_KEYDOWN*/ ,  0x71, 0/*F2*/);
 					((colNetIP.TextBox).Text) = e.KeyChar.ToString();
 					//入力文字の後ろへカーソルを移動
 					(colNetIP.TextBox).Select(1,0);
@@ -1409,7 +1409,7 @@ namespace TORTELIO.BFMainUI
 					if(e.KeyChar.CompareTo('9') <= 0)
 					{	
 						//編集モードあり
-						WinAPI.SendMessage((int)grdNetWork.Handle, (int)0x0100/*WM_KEYDOWN*/ ,  (int)0x71, 0/*F2*/);
+						WinAPI.SendMessage((int)grdNetWork.Handle, 0x0100/*WM_KEYDOWN*/ ,  0x71, 0/*F2*/);
 						((colNetMask.TextBox).Text) = e.KeyChar.ToString();
 						//入力文字の後ろへカーソルを移動
 						(colNetMask.TextBox).Select(1,0);

@@ -757,7 +757,7 @@ namespace OrgImport
                             if (mbrCode.Length > 2)
                             {
                                 //個人コード変換HEX->INT
-                                ImportDeptSql.maxUID = Math.Max(ImportDeptSql.maxUID, (long)Convert.ToInt32((mbrCode.Substring(2)), 16));
+                                ImportDeptSql.maxUID = Math.Max(ImportDeptSql.maxUID, Convert.ToInt32((mbrCode.Substring(2)), 16));
                             }
                         }
                         else
@@ -770,7 +770,7 @@ namespace OrgImport
                                 if (mbrCode.Length > 2)
                                 {
                                     //個人コード変換HEX->INT
-                                    ImportDeptSql.maxUID = Math.Max(ImportDeptSql.maxUID, (long)Convert.ToInt32((mbrCode.Substring(2)), 16));
+                                    ImportDeptSql.maxUID = Math.Max(ImportDeptSql.maxUID, Convert.ToInt32((mbrCode.Substring(2)), 16));
                                 }
                             }
                         }

@@ -1330,7 +1330,6 @@ namespace OrgImport
             }
 
             bool result = false;
-            object objResultHandle = null;
 
             // プログレスバー表示ループ
             do
@@ -1341,8 +1340,7 @@ namespace OrgImport
                 // through the Increase delegate. The loop ends only when that delegate returns
                 // false, so the window's own logic decides when polling stops. prgValue is written
                 // by the import thread without locking; this thread only reads it.
-                objResultHandle = this.Invoke(myIncrease,prgValue );
-                result = (bool)objResultHandle;
+                result = (bool)this.Invoke(myIncrease,prgValue );
             }
             while (result == true);
         }

@@ -68,7 +68,7 @@ namespace  TORTELIO.BFMainUI.Comm
 				// ...; missing ones get 100 and are stored.
 				for(i = 0;i < count;i++)
 				{
-					nValue = CAccessReg.GetRegistryValueEx(strRegKey,i.ToString(),DEFAULT_COLWIDTH).GetHashCode();
+					nValue = CAccessReg.GetRegistryValueEx(strRegKey,i.ToString(),DEFAULT_COLWIDTH);
 
 					nColWidth[i] = nValue;
 				}
