@@ -411,7 +411,7 @@ namespace TORTELIO.BFMainUI
 
 			if ( strFilePath.Length > 0 )
 			{
-				int nNullValue=65535;
+				int nMaxRowsPerFile=65535;
 				System.Windows.Forms.Cursor.Current = Cursors.WaitCursor ;
 				int nTotalRows,nTotalLoop;
 				DataSet ds;
@@ -430,7 +430,7 @@ namespace TORTELIO.BFMainUI
 					ds=CAccessDB.Fill(strSql);
 	
 					nTotalRows=ds.Tables[0].Rows.Count;
-					nTotalLoop=(nTotalRows%nNullValue==0)?(nTotalRows/nNullValue):(nTotalRows/nNullValue+1);
+					nTotalLoop=(nTotalRows%nMaxRowsPerFile==0)?(nTotalRows/nMaxRowsPerFile):(nTotalRows/nMaxRowsPerFile+1);
 				}
 				catch( Exception ex )
 				{
@@ -444,8 +444,8 @@ namespace TORTELIO.BFMainUI
 					for (int j=0;j<nTotalLoop;j++)
 					{
 						int beginLop,endLop;
-						beginLop=j*nNullValue;
-						endLop=((beginLop+nNullValue<nTotalRows)?beginLop+nNullValue-1:nTotalRows-1);
+						beginLop=j*nMaxRowsPerFile;
+						endLop=((beginLop+nMaxRowsPerFile<nTotalRows)?beginLop+nMaxRowsPerFile-1:nTotalRows-1);
 		
 						//change creating new file!!
 

@@ -204,13 +204,13 @@ namespace TORTELIO.BFMainUI
 				// The service is notified only after commit, so its rows exist by then. FindWindow
 				// returns 0 when the window is absent; the delivery stays recorded even though
 				// false is returned.
-				int mailslotHandler = WinAPI.FindWindow(sClass,wndName);
-				if (mailslotHandler == 0)
+				int hWndMainSrv = WinAPI.FindWindow(sClass,wndName);
+				if (hWndMainSrv == 0)
 				{
 					ShowWarningMsg(Common.GetResourceString("MES_COMM_MAINSRVNOTFIND"));
 					return false;
 				}
-				WinAPI.SendMessage(mailslotHandler, msgCode , wParam , lParam );
+				WinAPI.SendMessage(hWndMainSrv, msgCode , wParam , lParam );
 			}
 			catch
 			{
@@ -447,13 +447,13 @@ namespace TORTELIO.BFMainUI
 				int wParam = 0;
 				int lParam = 0;
 
-				int mailslotHandler = WinAPI.FindWindow(sClass,wndName);
-				if (mailslotHandler == 0)
+				int hWndMainSrv = WinAPI.FindWindow(sClass,wndName);
+				if (hWndMainSrv == 0)
 				{
 					ShowWarningMsg(Common.GetResourceString("MES_COMM_MAINSRVNOTFIND"));
 					return;
 				}
-				WinAPI.SendMessage(mailslotHandler, msgCode , wParam , lParam );
+				WinAPI.SendMessage(hWndMainSrv, msgCode , wParam , lParam );
 			}
 			catch
 			{

@@ -452,9 +452,9 @@ namespace TORTELIO.BFMainUI
 			string strValue;
 			CGroupTree.NODE_DATA objNodeData  = (CGroupTree.NODE_DATA)this.tvwGroup.SelectedNode.Tag;
 
-			FrmSetGroup frmSetComp = new FrmSetGroup(objNodeData.strUID, null, true, 2);
+			FrmSetGroup frmSetGroup = new FrmSetGroup(objNodeData.strUID, null, true, 2);
 
-			if (DialogResult.OK != frmSetComp.ShowDialog(this))
+			if (DialogResult.OK != frmSetGroup.ShowDialog(this))
 				return;
 			try
 			{
@@ -482,9 +482,9 @@ namespace TORTELIO.BFMainUI
 
 			CGroupTree.NODE_DATA objNodeData  = (CGroupTree.NODE_DATA)this.tvwGroup.SelectedNode.Tag;
 
-			FrmSetGroup frmSetComp = new FrmSetGroup(objNodeData.strUID, null, true, 3);
+			FrmSetGroup frmSetGroup = new FrmSetGroup(objNodeData.strUID, null, true, 3);
 
-			if (DialogResult.OK != frmSetComp.ShowDialog(this))
+			if (DialogResult.OK != frmSetGroup.ShowDialog(this))
 				return;
 			try
 			{
@@ -513,9 +513,9 @@ namespace TORTELIO.BFMainUI
 			string strValue;
 			CGroupTree.NODE_DATA objNodeData  = (CGroupTree.NODE_DATA)this.tvwGroup.SelectedNode.Tag;
 
-			FrmSetGroup frmSetComp = new FrmSetGroup(objNodeData.strUID, null, true, 4);
+			FrmSetGroup frmSetGroup = new FrmSetGroup(objNodeData.strUID, null, true, 4);
 
-			if (DialogResult.OK != frmSetComp.ShowDialog(this))
+			if (DialogResult.OK != frmSetGroup.ShowDialog(this))
 				return;
 			try
 			{

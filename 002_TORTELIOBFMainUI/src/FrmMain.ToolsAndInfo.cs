@@ -18,17 +18,17 @@ namespace TORTELIO.BFMainUI {
         /// </summary>
         public ArrayList SelectedItems {
             get {
-                ArrayList arassystem = null;
+                ArrayList alSelected = null;
                 if(ActiveControl == lsvGroupInfo) {
                     if(lsvGroupInfo.SelectedItems.Count > 0) {
-                        arassystem = new ArrayList();
+                        alSelected = new ArrayList();
                         foreach(ListViewItem lvi in lsvGroupInfo.SelectedItems)
-                            arassystem.Add(lvi.Tag);
+                            alSelected.Add(lvi.Tag);
                     }
                 }
                 if(ActiveControl == tvwGroup) {
                     if(tvwGroup.SelectedNode != null) {
-                        arassystem = new ArrayList();
+                        alSelected = new ArrayList();
                         TOTAL_INFO ti = new TOTAL_INFO();
 
                         CGroupTree.NODE_DATA nd = (CGroupTree.NODE_DATA)tvwGroup.SelectedNode.Tag;
@@ -39,10 +39,10 @@ namespace TORTELIO.BFMainUI {
                             ti.strDepUID = nd.strUID;
                         }
                         ti.nType = GetMapTypeID(nd.objType);
-                        arassystem.Add(ti);
+                        alSelected.Add(ti);
                     }
                 }
-                return arassystem;
+                return alSelected;
             }
         }
         private void AddImageToToolBar() {

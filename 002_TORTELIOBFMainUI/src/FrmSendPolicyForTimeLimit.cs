@@ -357,7 +357,7 @@ namespace TORTELIO.BFMainUI {
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "時限付きポリシー適用";
-			this.Closing += new System.ComponentModel.CancelEventHandler(this.FrmSendPolicyForPresent_Closing);
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.FrmSendPolicyForTimeLimit_Closing);
 			((System.ComponentModel.ISupportInitialize)(this.grdPolicy)).EndInit();
 			this.ResumeLayout(false);
 
@@ -857,7 +857,7 @@ namespace TORTELIO.BFMainUI {
 
 		//////////////////////////////////////////////////////////////////////////////
 		
-		private void FrmSendPolicyForPresent_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		private void FrmSendPolicyForTimeLimit_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			// Widths are saved only when the grid was populated without an error.
 			if (bException)	return;

@@ -1003,13 +1003,13 @@ namespace TORTELIO.BFMainUI
                 string strSend = lsvSendHistory.SelectedItems[0].SubItems[5].Text;			// 配信種別
                 string strDateTime = lsvSendHistory.SelectedItems[0].SubItems[0].Text;		// 日時と種別名
                 // Splits at the last space. The query's date has a space between date and time,
-                // and the type names have none, so strDate gets "yyyy/MM/dd HH:mm:ss" and strTime
+                // and the type names have none, so strDate gets "yyyy/MM/dd HH:mm:ss" and strTypeName
                 // gets the type name. With no space, LastIndexOf returns -1 and Substring throws.
                 int nLastLength = strDateTime.LastIndexOf(" ", strDateTime.Length);
                 string strDate = strDateTime.Substring(0, nLastLength);
-                string strTime = strDateTime.Remove(0, nLastLength + 1);
+                string strTypeName = strDateTime.Remove(0, nLastLength + 1);
 
-                rtfSessionInfo.Text = strDate + "\n" + strTime ;
+                rtfSessionInfo.Text = strDate + "\n" + strTypeName ;
 
                 if (strSend == "2") //ファイル配信
                 {
