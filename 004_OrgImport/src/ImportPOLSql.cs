@@ -110,7 +110,7 @@ namespace OrgImport
                 // 'O''Neil'.
                 FILE_NAME = (string.IsNullOrEmpty(tbl_POL[nNum].FILE_NAME)) == true ? "2" : "'" + SqlEscape(tbl_POL[nNum].FILE_NAME) + "'";
 
-                //プロダクトID,ファイル名可変パラメータ対応　2015/3/2　改修依頼No003
+                //プロダクトID,ファイル名可変パラメータ対応　2015/3/2
                 sb.AppendFormat("INSERT INTO BF_PLICY_M ( POLICYSET_ID ,PRODUCT_ID ,FILE_NAME ) VALUES ({0},{1},{2})", 
                             Convert.ToInt32(tbl_POL[nNum].POLICYSET_ID), PRODUCT_ID, FILE_NAME);                
             }
