@@ -263,9 +263,10 @@ namespace TORTELIO.BFMainUI {
                             DataRow[] rows = ds2.Tables[0].Select("DEP_UID = '" + EscapeSqlString(DEP_UID) + "'", "LEVEL_NO ASC");
                             if(rows.Length > 0) {
                                 PATH = rows[0]["dep_name"].ToString();
-                                // Runs to Length - 1, so the last row by LEVEL_NO is never added
-                                // to the path. With three rows A, B, C the result is "\B\A"; with
-                                // one or two rows only rows[0] is used.
+                                // Runs to Length - 1: the last row by LEVEL_NO is the root '0' above
+                                // the companies, which is not part of the path. With three rows A, B
+                                // and the root the result is "\B\A"; with one or two rows only
+                                // rows[0] is used.
                                 for(int j = 1; j < rows.Length - 1; j++)
                                     PATH = rows[j]["dep_name"].ToString() + "\\" + PATH;
                                 PATH = "\\" + PATH;

@@ -813,7 +813,8 @@ namespace OrgImport
                     {
                         // This text is appended after the SELECT already in the builder, not in
                         // place of it. So the statement sent to the database contains both the
-                        // SELECT and the INSERT.
+                        // SELECT and the INSERT, which SQL Server runs one after the other as
+                        // one batch.
                         selSQL.AppendFormat("INSERT INTO US_UID_M VALUES('{0}', '{1}', '{2}', '{3}')",
                                             EscapeSql(CO_CODE), EscapeSql(CODE), EscapeSql(UID_KIND), EscapeSql(UID));
 
