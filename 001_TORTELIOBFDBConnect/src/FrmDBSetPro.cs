@@ -213,10 +213,7 @@ namespace TORTELIO.BFDBConnect
 			}
 			catch(System.Exception err)
 			{
-				pbxMid.Visible = false;
-				picConnectOver.Visible = true;
-				ShowErrMsg(Common.GetResourceString("IDS_COMMON_ASK") + err.Message);
-				Close();
+				ShowErrAndClose(Common.GetResourceString("IDS_COMMON_ASK") + err.Message);
 			}
 		}
 
