@@ -478,7 +478,16 @@ namespace BarrierFrame.Tests
 			{
 				OpenSearch(form);
 				((TextBox)Priv.Get(form, "InputComputerName")).Text = "PC0";
-				Assert.Equal(new[] { "検索終了しました。" }, Search(form, list, false));
+				// The search thread leaves the window's controls to the UI thread.
+				Control.CheckForIllegalCrossThreadCalls = true;
+				try
+				{
+					Assert.Equal(new[] { "検索終了しました。" }, Search(form, list, false));
+				}
+				finally
+				{
+					Control.CheckForIllegalCrossThreadCalls = false;
+				}
 				Assert.Equal(new[] { "PC01", "PC02" }, Names(list.Items));
 				Assert.Equal(new[] { "PC02", "コンピュータ", "標準", "低" }, Row(list, "PC02"));
 				Assert.Equal(@"\支社", Item(list, "PC02").SubItems[5].Text);

@@ -203,33 +203,37 @@ namespace TORTELIO.BFMainUI
 				// IsSearchStoped then throws BFSearchStopException, and the catch below reports a
 				// cancelled search rather than an error.
 				iChStop = false;
-				// ------------　各パラメータ取得　-------------
-				strInputComputerName = this.InputComputerName.Text;
-				strInputUserName	 = this.ImputUserName.Text;
-				strSearchGroupName	 = this.SearchGroupList.Text;
-				strPolicySetName	 = this.PolSet.Text;
-				DateTime dt;
-				// 日時の整合性チェック(スタートとエンドを逆転させた時のために)
-				if(AfterUpDate.Value.CompareTo(BeforeUpDate.Value)<0)
-				{
-					dt = BeforeUpDate.Value;
-					BeforeUpDate.Value = AfterUpDate.Value;
-					AfterUpDate.Value = dt;
-				}
-				strBackDate			 = this.BeforeUpDate.Value.ToString("yyyy/MM/dd HH:mm");
-				strTopDate			 = this.AfterUpDate.Value.ToString("yyyy/MM/dd HH:mm");
-				chNoPolicyCond		 = chNonPol.Checked;
-				chTimeCond			 = chUpdateTime.Checked;
-				iPolListIndex		 = this.PolSet.SelectedIndex;
-				// SelectedIndex is used directly as an index into policyset_id_list, so that list
-				// must stay in the same order as the PolSet items. With no selection the index is
-				// -1, which throws and is reported through ShowErrorMsg.
-				strPolicy_Set_Id	 = (string)policyset_id_list[iPolListIndex];
-				iOrgListIndex		 = this.SearchGroupList.SelectedIndex;
-				// The same rule applies here: dep_id_list must stay parallel to the
-				// SearchGroupList items.
-				strSearchGroup_Id	 = (string)dep_id_list[iOrgListIndex];
-				// ----------------------------------------------
+				// The controls are read on the UI thread that owns them.
+				this.Invoke(new MethodInvoker(delegate {
+					// ------------　各パラメータ取得　-------------
+					strInputComputerName = this.InputComputerName.Text;
+					strInputUserName	 = this.ImputUserName.Text;
+					strSearchGroupName	 = this.SearchGroupList.Text;
+					strPolicySetName	 = this.PolSet.Text;
+					DateTime dt;
+					// 日時の整合性チェック(スタートとエンドを逆転させた時のために)
+					if(AfterUpDate.Value.CompareTo(BeforeUpDate.Value)<0)
+					{
+						dt = BeforeUpDate.Value;
+						BeforeUpDate.Value = AfterUpDate.Value;
+						AfterUpDate.Value = dt;
+					}
+					strBackDate			 = this.BeforeUpDate.Value.ToString("yyyy/MM/dd HH:mm");
+					strTopDate			 = this.AfterUpDate.Value.ToString("yyyy/MM/dd HH:mm");
+					chNoPolicyCond		 = chNonPol.Checked;
+					chTimeCond			 = chUpdateTime.Checked;
+					iPolListIndex		 = this.PolSet.SelectedIndex;
+					// SelectedIndex is used directly as an index into policyset_id_list, so that list
+					// must stay in the same order as the PolSet items. With no selection the index is
+					// -1, which throws; Invoke hands the exception on (under Mono wrapped in a
+					// TargetInvocationException) and the catch below reports its own message.
+					strPolicy_Set_Id	 = (string)policyset_id_list[iPolListIndex];
+					iOrgListIndex		 = this.SearchGroupList.SelectedIndex;
+					// The same rule applies here: dep_id_list must stay parallel to the
+					// SearchGroupList items.
+					strSearchGroup_Id	 = (string)dep_id_list[iOrgListIndex];
+					// ----------------------------------------------
+				}));
 			
 
 				if(strInputUserName.Length == 0 || strInputComputerName.Length != 0)
@@ -242,24 +246,28 @@ namespace TORTELIO.BFMainUI
 					arrUser  = FillListSearchUser(strInputComputerName, strInputUserName, strSearchGroup_Id, strPolicy_Set_Id, strBackDate, strTopDate, chNoPolicyCond);
 				if(arrUser  != null)
 					AddAllItems(arrUser);
-				System.Windows.Forms.MessageBox.Show("検索終了しました。", "検索終了",MessageBoxButtons.OK,MessageBoxIcon.Information);
-				this.btnSearch.BackColor=System.Drawing.SystemColors.InactiveBorder;
+				this.Invoke(new MethodInvoker(delegate {
+					System.Windows.Forms.MessageBox.Show("検索終了しました。", "検索終了",MessageBoxButtons.OK,MessageBoxIcon.Information);
+					this.btnSearch.BackColor=System.Drawing.SystemColors.InactiveBorder;
+				}));
 			} catch (BFSearchStopException) {
-				System.Windows.Forms.MessageBox.Show("検索中止しました。", "検索中止",MessageBoxButtons.OK,MessageBoxIcon.Information);
+				this.Invoke(new MethodInvoker(delegate { System.Windows.Forms.MessageBox.Show("検索中止しました。", "検索中止",MessageBoxButtons.OK,MessageBoxIcon.Information); }));
 			} catch (Exception exc) {
-				ShowErrorMsg(exc.Message);
+				this.Invoke(new MethodInvoker(delegate { ShowErrorMsg(exc.GetBaseException().Message); }));
 			}
 
 			finally{
 				// Buttons and menus are restored here on every path: finished, stopped or failed.
-				this.btnSearchStop.Enabled=false;
-				this.btnSearchStop.BackColor=System.Drawing.SystemColors.Control;
-				this.btnSearch.Enabled = true;
-				this.btnSearch.BackColor=System.Drawing.SystemColors.InactiveBorder;
-				SetMenuStatus();
-				// Mono gives no control the focus back when this thread's message box closes; without it a click
-				// on the results makes the list's inner item control the active one instead of the list.
-				this.Invoke(new MethodInvoker(delegate { this.InputComputerName.Focus(); }));
+				this.Invoke(new MethodInvoker(delegate {
+					this.btnSearchStop.Enabled=false;
+					this.btnSearchStop.BackColor=System.Drawing.SystemColors.Control;
+					this.btnSearch.Enabled = true;
+					this.btnSearch.BackColor=System.Drawing.SystemColors.InactiveBorder;
+					SetMenuStatus();
+					// Mono gives no control the focus back when this thread's message box closes; without it a click
+					// on the results makes the list's inner item control the active one instead of the list.
+					this.InputComputerName.Focus();
+				}));
 			}
 		}
 		private void IsSearchStoped()
