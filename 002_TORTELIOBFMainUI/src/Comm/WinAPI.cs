@@ -113,7 +113,7 @@ namespace TORTELIO.BFMainUI.Comm
 		/// <param name="nMaxCount"></param>
 		/// <returns></returns>
 		[DllImport("User32.dll", CharSet=CharSet.Auto)]
-		public static extern int GetWindowText(int hWnd, string lpWindowText, int nMaxCount);
+		public static extern int GetWindowText(int hWnd, System.Text.StringBuilder lpWindowText, int nMaxCount);
 
 		/// <summary>
 		/// ウィンドウ取得
