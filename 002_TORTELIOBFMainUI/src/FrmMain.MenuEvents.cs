@@ -264,9 +264,6 @@ namespace TORTELIO.BFMainUI
 					this.btnSearch.Enabled = true;
 					this.btnSearch.BackColor=System.Drawing.SystemColors.InactiveBorder;
 					SetMenuStatus();
-					// Mono gives no control the focus back when this thread's message box closes; without it a click
-					// on the results makes the list's inner item control the active one instead of the list.
-					this.InputComputerName.Focus();
 				}));
 			}
 		}
